@@ -1,0 +1,8 @@
+namespace ePen.Models
+{
+    public enum BookletAllotmentModes
+    {
+        Automatic = 1,
+        Manual = 2
+    }
+}

@@ -1,0 +1,9 @@
+namespace ePen.Models
+{
+    public enum BookletAllotmentTypes
+    {
+        Fresh = 1,
+        Assigned = 2,
+        Valuated = 3
+    }
+}

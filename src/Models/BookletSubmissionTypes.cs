@@ -1,0 +1,9 @@
+namespace ePen.Models
+{
+    public enum BookletSubmissionTypes
+    {
+        SubmitAndExit = 1,
+        SubmitAndLoadNext = 2,
+        Reject = 3
+    }
+}

@@ -1,0 +1,8 @@
+namespace ePen.Models
+{
+    public enum PreviousAnnotationVisibilities
+    {
+        Visible = 1,
+        Hide = 2,
+    }
+}

@@ -1,0 +1,8 @@
+namespace ePen.Models
+{
+    public enum ValuationProcessTypes
+    {
+        Valuation = 1,
+        Retotalling = 2
+    }
+}

@@ -1,0 +1,11 @@
+using ePen.Models;
+using System.Threading.Tasks;
+
+namespace ePen.Services
+{
+    public interface IValuatorBankService
+    {
+        Task<int> SaveValuatorBankDetailsAsync(ValuatorBankModel bankDetails);
+        Task<ValuatorBankModel> GetValuatorBankDetailsAsync(string valuatorCode);
+    }
+}

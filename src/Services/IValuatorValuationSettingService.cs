@@ -1,0 +1,10 @@
+using ePen.Models;
+using System.Threading.Tasks;
+
+namespace ePen.Services
+{
+    public interface IValuatorValuationSettingService
+    {
+        Task<int> SaveAsync(ValuatorValuationSettingModel setting);
+    }
+}

@@ -1,0 +1,130 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Windows.Media;
+using System.Windows.Shapes;
+using GdPicture14;
+using System.IO;
+using System.Windows.Threading;
+using ePen.ViewModels;
+using AutoMapper;
+using ePen.Models;
+using Point = System.Windows.Point;
+using Colors = System.Windows.Media.Colors;
+using ePen.MappingProfiles;
+
+namespace ePen.Views
+{
+    /// <summary>
+    /// Interaction logic for BookletHolderView.xaml
+    /// </summary>
+    public partial class BookletHolderView : UserControl
+    {
+        /// <summary>
+        /// Values are not contiguous; None, MarkDrawing and Mask sit apart from the drawing tools,
+        /// so keep existing numbers when adding members.
+        /// </summary>
+        private enum Annotations
+        {
+            FreeHand = 0,
+            EmbeddedImageTick = 1,
+            EmbeddedImageCross = 2,
+            Text = 3,
+            Rectangle = 4,
+            Highlighter = 5,
+            None = 19,
+            MarkDrawing = 21,
+            Mask = 99
+        }
+
+        #region Public Methods
+
+        /// <summary>
+        /// Loads the PDF, measures page 1, shows it, loads saved annotations, draws the mask image
+        /// onto pages 1 and 2, then registers both pages for navigation and restarts the countdown.
+        /// </summary>
+        public async Task<bool> LoadBookletImageFileAsync(string filePath)
+        {
+            this.gdvwBooklet.DisplayPage(3);
+            int pageToDisplay = 3;
+
+            //----Starts to Load Booklet File
+            gdPDF = new GdPicturePDF();
+            GdPictureStatus status = gdPDF.LoadFromFile(filePath, false);
+            if (status != GdPictureStatus.OK)
+                throw new ApplicationException("Unable to open the file...");
+
+            //---Dynamically extract height and width from a page in pdf
+            //---and assign.. Maintains Aspects
+            gdPDF.SelectPage(1);
+            // Page 1's size is taken as the size for every page when the mask is laid out.
+            MaskPageHeight = gdPDF.GetPageHeight();
+            MaskPageWidth = gdPDF.GetPageWidth();
+
+            // Annotations and thumbnails are loaded only after the viewer holds the document,
+            // since the thumbnail strip reads from the viewer.
+            this.gdvwBooklet.DisplayFromGdPicturePDF(gdPDF);
+            IsAnnotationLoaded = false;
+
+            //---Loads Booklet Annotatations horizontal viewer with values from system database
+
+            int annotationCount = await LoadAnnotationsAsync(_CurrentBooklet.BookletCode, _CurrentBooklet.SubjectCode, _CurrentBooklet.ValuationTypeCode);
+
+            this.gdtnBookletPages.LoadFromGdViewer(gdvwBooklet);
+
+            //---adds attached mask to both left and right handside of the PDF
+            //---This involves adding an image file stream to a dynamically
+            //---created pdf.
+
+            string watermarkId = gdPDF.AddJpegImageFromStream(new FileStream(_maskPath, FileMode.Open));
+            double VisibleX = 0;
+            double VisibleY = 0;
+            double VisibleWidth = 0;
+            double VisibleHeight = 0;
+            // The mask size comes from the viewer's displayed area, so it depends on the current
+            // zoom and window size when loading.
+            this.gdvwBooklet.GetDisplayedArea(ref VisibleX, ref VisibleY, ref VisibleWidth, ref VisibleHeight);
+            gdPDF.SelectPage(1);
+
+
+            // Each of pages 1 and 2 gets two copies of the mask, one at the top and one directly
+            // below it, offset by the visible height.
+            gdPDF.DrawImage(watermarkId, 0, 0, (int)VisibleWidth, (int)VisibleHeight);
+            gdPDF.DrawImage(watermarkId, 0, (int)VisibleHeight, (int)VisibleWidth, (int)VisibleHeight);
+            gdPDF.SelectPage(2);
+            gdPDF.DrawImage(watermarkId, 0, 0, (int)VisibleWidth, (int)VisibleHeight);
+            gdPDF.DrawImage(watermarkId, 0, (int)VisibleHeight, (int)VisibleWidth, (int)VisibleHeight);
+
+            gdPDF.SetFillColor(Globals.ToDrawingColor(Colors.Black));
+            gdvwBooklet.Redraw();
+
+            this._CurrentBookletLoadedOn = DateTime.Now;
+
+            //---initializes annotation editor object
+            annotationEditor = new AnnotationEditor();
+
+            // The editor is bound to the viewer's annotation manager after the mask is drawn, so
+            // it sees the loaded document.
+            annotationEditor.InitFromAnnotationManager(gdvwBooklet.GetAnnotationManager());
+
+            //---adds first and second pages details to Page Navigation Table
+            AddPageNavigationDetails(GetPageNavigationDetails(1, false, DateTime.Now, DateTime.Now));
+            AddPageNavigationDetails(GetPageNavigationDetails(2, false, DateTime.Now, DateTime.Now));
+
+            RefreshThumbBackgroundColor();
+
+            //---initializes booklet countdown control
+            this.ResetTimer();
+
+            // Page 3 is shown at the start and again at the end, after the mask and navigation
+            // details are in place.
+            gdvwBooklet.DisplayPage(pageToDisplay);
+            return true;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,139 @@
+namespace ePen.Views
+{
+    using ePen.Context;
+    using ePen.Models;
+    using ePen.Services;
+    using System;
+    using System.Threading.Tasks;
+    using System.Windows;
+    using System.Windows.Controls;
+
+    public partial class UpdateIdDetailsView : UserControl
+    {
+        private readonly IValuatorIdentityService _identityService;
+
+        /// <summary>
+        /// If InitializeComponent throws, the service is never assigned and the message is the only
+        /// sign of it.
+        /// </summary>
+        public UpdateIdDetailsView(IValuatorIdentityService identityService)
+        {
+            try
+            {
+                InitializeComponent();
+                _identityService = identityService;
+            }
+            catch (Exception ex)
+            {
+                Globals.ShowErrorMessage(ex.Message, ".ctor");
+            }
+        }
+
+        /// <summary>
+        /// True hides Close so the user has to save to leave; the getter returns IsVisible, which
+        /// reads false until the control is on screen.
+        /// </summary>
+        public bool ShouldValidateInputs
+        {
+            set
+            {
+                sbtnClose.Visibility = value ? Visibility.Collapsed : Visibility.Visible;
+            }
+            get
+            {
+                return sbtnClose.IsVisible;
+            }
+        }
+
+        private async Task<ValuatorIdentityModel> GetIdentityDetailsAsync(string valuatorCode)
+        {
+            return await _identityService.GetValuatorIdentityDetailsAsync(valuatorCode);
+        }
+
+        /// <summary>
+        /// Rejects a null or empty number before calling the service; whitespace still passes.
+        /// </summary>
+        private async Task<int> SaveIdentityDetailsAsync(ValuatorIdentityModel detail)
+        {
+            if (string.IsNullOrEmpty(detail.IdentityNo))
+                throw new Exception("Invalid Identity No. cannot be blank");
+
+            return await _identityService.SaveValuatorIdentityAsync(detail);
+        }
+
+        /// <summary>
+        /// async void: errors thrown after the await are not caught by the Loaded handler.
+        /// </summary>
+        private async void LoadValuatorIdentityDetailsAsync(string valuatorCode)
+        {
+            var detail = await GetIdentityDetailsAsync(valuatorCode);
+
+            if (detail == null) return;
+
+            dtxtIDNo.Text = detail.IdentityNo;
+            // EditValue takes the enum itself, while the update handler reads it back through
+            // ToString and Enum.Parse.
+            dcmbIDType.EditValue = detail.IdentityType;
+        }
+
+        private async Task SaveValuatorIdentityDetailsAsync(string valuatorCode, string idNo, IdentityTypes idType)
+        {
+            ValuatorIdentityModel detail = new ValuatorIdentityModel();
+
+            detail.IdentityNo = idNo;
+            detail.IdentityType = idType;
+            detail.ValuatorCode = valuatorCode;
+
+            await SaveIdentityDetailsAsync(detail);
+        }
+
+        private void Close()
+        {
+            var parentWindow = Window.GetWindow(this) as PopupWindow;
+            parentWindow.Close();
+        }
+
+        private void UserControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                LoadValuatorIdentityDetailsAsync(Globals.CurrentValuator.Code);
+            }
+            catch (Exception ex)
+            {
+                Globals.ShowErrorMessage(ex.Message, nameof(UserControl_Loaded));
+            }
+        }
+
+        private async void sbtnUpdateClick(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                // With nothing chosen, EditValue is null and ToString throws before any save; the
+                // catch shows that message.
+                var task1 = SaveValuatorIdentityDetailsAsync(Globals.CurrentValuator.Code, dtxtIDNo.Text, (IdentityTypes)Enum.Parse(typeof(IdentityTypes), dcmbIDType.EditValue.ToString()));
+                // WhenAll over one task is the same as awaiting task1, and the success message
+                // follows only after the save ends.
+                await Task.WhenAll(task1);
+                Globals.ShowInformationMessage("Saved Successfully.");
+                Close();
+            }
+            catch (Exception ex)
+            {
+                Globals.ShowErrorMessage(ex.Message, nameof(sbtnUpdateClick));
+            }
+        }
+
+        private void sbtnCloseClick(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                Close();
+            }
+            catch (Exception ex)
+            {
+                Globals.ShowErrorMessage(ex.Message, nameof(sbtnCloseClick));
+            }
+        }
+    }
+}
