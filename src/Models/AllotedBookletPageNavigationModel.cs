@@ -1,4 +1,3 @@
-using ePen.ViewModels.Valuations;
 using System;
 using System.Collections.Generic;
 

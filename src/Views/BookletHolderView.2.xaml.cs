@@ -28,6 +28,70 @@ namespace ePen.Views
             return await _annotationService.GetAnnotationsByBookletAsync(bookletCode, subjectCode, valuationTypeCode);
         }
 
+        /// <summary>
+        /// Loads the booklet's saved annotations into the viewer, each page from its own XMP, and
+        /// returns how many pages were loaded. A page index the viewer rejects is skipped.
+        /// </summary>
+        private async Task<int> LoadAnnotationsAsync(string bookletCode, string subjectCode, string valuationTypeCode)
+        {
+            var annotations = await GetAnnotationsAsync(bookletCode, subjectCode, valuationTypeCode);
+            if (annotations == null) return 0;
+
+            int loadedCount = 0;
+            AnnotationManager annotationManager = gdvwBooklet.GetAnnotationManager();
+            foreach (AllotedBookletAnnotationModel pageAnnotation in annotations)
+            {
+                if (annotationManager.SelectPage(pageAnnotation.PageIndex) != GdPictureStatus.OK)
+                    continue;
+                using (MemoryStream stream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(pageAnnotation.AnnotationCode)))
+                {
+                    if (annotationManager.LoadAnnotationsFromXMP(stream) == GdPictureStatus.OK)
+                        loadedCount++;
+                }
+            }
+            annotationManager.SelectPage(gdvwBooklet.CurrentPage);
+            IsAnnotationLoaded = true;
+            return loadedCount;
+        }
+
+        /// <summary>
+        /// Saves each annotated page of the viewer as XMP and returns how many pages were saved. A
+        /// page whose annotations have all been removed has its saved record deleted.
+        /// </summary>
+        private async Task<int> SaveAnnotationsAsync()
+        {
+            var savedAnnotations = (await GetAnnotationsAsync(_CurrentBooklet.BookletCode, _CurrentBooklet.SubjectCode, _CurrentBooklet.ValuationTypeCode))?.ToList() ?? new List<AllotedBookletAnnotationModel>();
+            int savedCount = 0;
+            AnnotationManager annotationManager = gdvwBooklet.GetAnnotationManager();
+            for (int pageIndex = 1; pageIndex <= gdvwBooklet.PageCount; pageIndex++)
+            {
+                annotationManager.SelectPage(pageIndex);
+                AllotedBookletAnnotationModel savedAnnotation = savedAnnotations.FirstOrDefault(sa => sa.PageIndex == pageIndex);
+                if (annotationManager.GetAnnotationCount() == 0)
+                {
+                    if (savedAnnotation != null)
+                        await _annotationService.DeleteAnnotationAsync(savedAnnotation);
+                    continue;
+                }
+                using (MemoryStream stream = new MemoryStream())
+                {
+                    annotationManager.SaveAnnotationsToXMP(stream);
+                    await _annotationService.SaveAnnotationAsync(new AllotedBookletAnnotationModel
+                    {
+                        AnnotationId = savedAnnotation == null ? 0 : savedAnnotation.AnnotationId,
+                        BookletCode = _CurrentBooklet.BookletCode,
+                        SubjectCode = _CurrentBooklet.SubjectCode,
+                        ValuationTypeCode = _CurrentBooklet.ValuationTypeCode,
+                        PageIndex = pageIndex,
+                        AnnotationCode = System.Text.Encoding.UTF8.GetString(stream.ToArray())
+                    });
+                }
+                savedCount++;
+            }
+            annotationManager.SelectPage(gdvwBooklet.CurrentPage);
+            return savedCount;
+        }
+
         private async Task<long> SavePageScoreAsync(AllotedBookletPageScoreModel pageScore)
         {
             return await _scoreService.SavePageScoreAsync(pageScore);
@@ -68,7 +132,7 @@ namespace ePen.Views
             string bookletCode =
                 await LoadBookletAsync(Globals.CurrentValuator.Code, Globals.CurrentValuator.CurrentSetting.SubjectCode, Globals.CurrentValuator.CurrentSetting.ValuationTypeCode, Globals.CurrentValuator.CurrentSetting.ExaminationCode);
 
-            bool isLoaded = await LoadBookletInViewer(_CurrentBooklet.ValuationBooklet.Booklet.FilePath);
+            bool isLoaded = await LoadBookletImageFileAsync(_CurrentBooklet.ValuationBooklet.Booklet.FilePath);
 
             // Marks are turned off only while the scoring template loads. Anything that reacts to
             // the template filling in therefore sees _CanDrawMarks as false, and it is set back to

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using DevExpress.Xpf.Editors.Validation;
 using DevExpress.Xpf.Grid;
 using DevExpress.XtraReports.UI;
 using GdPicture14;

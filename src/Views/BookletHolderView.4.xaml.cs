@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Shapes;
 using DevExpress.Xpf.Grid;
 using ePen.Models;
-using ePen.ViewModels;
 using GdPicture14;
 
 namespace ePen.Views

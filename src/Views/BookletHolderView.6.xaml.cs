@@ -1,15 +1,12 @@
 using ePen.Models;
 using GdPicture14;
 using GdPicture14.Annotations;
-using GdPicture14.WPF.GdViewer;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Editors;
-using DevExpress.XtraPrinting;
-using DevExpress.XtraPrinting.Native;
 using System.Windows.Media;
 using System.Windows.Controls;
 using ePen.Helpers;
@@ -38,7 +35,7 @@ namespace ePen.Views
                         // runs instead.
                         if (e.OldValue == e.Value) //When Text is Changed to same value set in Textbox.
                         {
-                            affectedCount = await SetMarkAnnotation2Async(string.Format("Q{0} - {1}", (e.Row as QuestionPaperQuestionScoreModel).QPQuestion.DisplayTitle, e.Value), (e.Row as QuestionPaperQuestionScoreModel).QuestionPaperQuestionId, isMarksChanged: true);
+                            affectedCount = await SetMarkAnnotation2Async(string.Format("Q{0} - {1}", (e.Row as QuestionPaperQuestionScoreModel).QPQuestion.DisplayTitle, e.Value), (e.Row as QuestionPaperQuestionScoreModel).QuestionPaperQuestionId, shouldRefreshPage: true);
                         }
                         else
                         {
@@ -48,7 +45,7 @@ namespace ePen.Views
                             // integer would throw and fall into the catch that restores OldValue.
                             long pageScoreId = await SaveMarksAsync(questionScore.BookletCode, questionScore.SubjectCode, questionScore.ValuationTypeCode, questionScore.QuestionPaperQuestionId, questionScore.IsAttempted, (double)e.OldValue, (double)e.Value);
                             this.dgdcScoringMarks.UpdateTotalSummary();
-                            affectedCount = await SetMarkAnnotation2Async(string.Format("Q{0} - {1}", (e.Row as QuestionPaperQuestionScoreModel).QPQuestion.DisplayTitle, e.Value), (e.Row as QuestionPaperQuestionScoreModel).QuestionPaperQuestionId, isMarksChanged: true);
+                            affectedCount = await SetMarkAnnotation2Async(string.Format("Q{0} - {1}", (e.Row as QuestionPaperQuestionScoreModel).QPQuestion.DisplayTitle, e.Value), (e.Row as QuestionPaperQuestionScoreModel).QuestionPaperQuestionId, shouldRefreshPage: true);
                         }
                         // Returning here keeps a marks edit from reaching the IsAttempted handling
                         // below, which would otherwise unbox a double as a bool and throw.

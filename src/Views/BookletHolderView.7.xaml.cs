@@ -2,8 +2,6 @@ using AutoMapper;
 using DevExpress.Data;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Grid;
-using ePen.Domain.Esp;
-using ePen.Domain.General;
 using ePen.Views;
 using GdPicture14;
 using Newtonsoft.Json;

@@ -9,12 +9,10 @@ using System.Windows.Shapes;
 using GdPicture14;
 using System.IO;
 using System.Windows.Threading;
-using ePen.ViewModels;
 using AutoMapper;
 using ePen.Models;
 using Point = System.Windows.Point;
 using Colors = System.Windows.Media.Colors;
-using ePen.MappingProfiles;
 
 namespace ePen.Views
 {

@@ -13,7 +13,6 @@ using System.Net.Http;
 using Newtonsoft.Json;
 using ePen.Models;
 using ePen.Services;
-using ePen.ViewModels;
 using Newtonsoft.Json.Linq;
 using System.Reflection;
 
@@ -69,20 +68,10 @@ namespace ePen.Views
 
         private AllotedBookletModel _CurrentBooklet { get; set; }
 
-        private enum Annotations
-        {
-            SN,
-            D,
-            R,
-            V,
-            VIW,
-            ProbSummary
-        }
-
         /// <summary>
-        /// SN is the default annotation mode until another is chosen.
+        /// None is the default annotation mode until another is chosen.
         /// </summary>
-        private Annotations _CurrentAnnotation = Annotations.SN;
+        private Annotations _CurrentAnnotation = Annotations.None;
         private float _DownloadProgressValue = 0;
 
         private DispatcherTimer TimeConsumeUpdater
@@ -118,66 +107,6 @@ namespace ePen.Views
         private readonly IValuatorValuationSettingService _valuationSettingService;
         private readonly IAllotedBookletService _allotedBookletService;
         private readonly IBookletService _bookletService;
-
-        internal DevExpress.Xpf.Ribbon.RibbonControl drbcBooklet;
-        internal DevExpress.Xpf.Bars.BarCheckItem dbciAutoScroll;
-        internal DevExpress.Xpf.Bars.BarCheckItem dbciManualScroll;
-        internal DevExpress.Xpf.Ribbon.RibbonPageGroup drpgAutoScroll;
-        internal DevExpress.Xpf.Bars.BarCheckItem dbciPageContinuous;
-        internal DevExpress.Xpf.Bars.BarEditItem dbeiScrollSpeed;
-        internal DevExpress.Xpf.Editors.Settings.SpinEditSettings dspnScrollSpeed;
-        internal DevExpress.Xpf.Ribbon.RibbonPageGroup drpgMagnifier;
-        internal DevExpress.Xpf.Bars.BarEditItem dbeiMagHeight;
-        internal DevExpress.Xpf.Editors.Settings.SpinEditSettings dspnMagHeight;
-        internal DevExpress.Xpf.Bars.BarEditItem dbeiMagWidth;
-        internal DevExpress.Xpf.Editors.Settings.SpinEditSettings dspnMagWidth;
-        internal DevExpress.Xpf.Bars.BarEditItem dbeiMagZoom;
-        internal DevExpress.Xpf.Editors.Settings.SpinEditSettings dspnMagZoom;
-        internal DevExpress.Xpf.Ribbon.RibbonPageGroup drpgSubmit;
-        internal DevExpress.Xpf.Bars.BarButtonItem dbbiMoveFirst;
-        internal DevExpress.Xpf.Bars.BarButtonItem dbbiMovePrevious;
-        internal DevExpress.Xpf.Bars.BarButtonItem dbbiMoveNext;
-        internal DevExpress.Xpf.Bars.BarButtonItem dbbiMoveLast;
-        internal DevExpress.Xpf.Ribbon.RibbonPageGroup drpgDraw;
-        internal DevExpress.Xpf.Bars.BarCheckItem dbciDrawHighlight;
-        internal DevExpress.Xpf.Ribbon.BarButtonGroup bbgHighlighterGroup;
-        internal DevExpress.Xpf.Bars.BarEditItem dsbiHighlighterColor;
-        internal DevExpress.Xpf.Bars.BarEditItem dsbiHighlighterThinkness;
-        internal DevExpress.Xpf.Editors.Settings.ComboBoxEditSettings dcmbHighlightThinkness;
-        internal DevExpress.Xpf.Bars.BarItemSeparator dbisHighlighter;
-        internal DevExpress.Xpf.Bars.BarCheckItem dbciDrawText;
-        internal DevExpress.Xpf.Bars.BarEditItem dbeiDrawTextFont;
-        internal DevExpress.Xpf.Bars.BarEditItem dbeiDrawTextFontSize;
-        internal DevExpress.Xpf.Bars.BarEditItem dbeiDrawTextFontColor;
-        internal DevExpress.Xpf.Bars.BarItemSeparator dbisDrawText;
-        internal DevExpress.Xpf.Bars.BarCheckItem dbciDrawFreehand;
-        internal DevExpress.Xpf.Bars.BarEditItem dbeiFreehandColor;
-        internal DevExpress.Xpf.Bars.BarEditItem dbeiFreehandThinkness;
-        internal DevExpress.Xpf.Editors.Settings.ComboBoxEditSettings dcmbFreehandThinkness;
-        internal DevExpress.Xpf.Bars.BarItemSeparator dbisFreeHand;
-        internal DevExpress.Xpf.Bars.BarCheckItem dbciDrawRectangle;
-        internal DevExpress.Xpf.Bars.BarEditItem dbeiRectangleFillColor;
-        internal DevExpress.Xpf.Bars.BarEditItem dbeiRectangleBorderColor;
-        internal DevExpress.Xpf.Bars.BarEditItem dbeiRectangleBorderThinkness;
-        internal DevExpress.Xpf.Editors.Settings.ComboBoxEditSettings dcmbRectangleBorderThinkness;
-        internal DevExpress.Xpf.Bars.BarItemSeparator dbisRectangle;
-        internal DevExpress.Xpf.Bars.BarCheckItem dbciDrawTick;
-        internal DevExpress.Xpf.Bars.BarCheckItem dbciDrawCross;
-        internal DevExpress.Xpf.Bars.BarItemSeparator dbisDrawAnnotation;
-        internal DevExpress.Xpf.Bars.BarButtonItem dbbiAnnotationRemove;
-        internal DevExpress.Xpf.Bars.BarButtonItem dbbiRotate90;
-        internal DevExpress.Xpf.Bars.BarButtonItem dbbiRotate180;
-        internal DevExpress.Xpf.Bars.BarButtonItem dbbiRotate270;
-        internal GdPicture14.WPF.ThumbnailEx gdtnBookletPages;
-        internal GdPicture14.WPF.GdViewer gdvwQuestionPaper;
-        internal System.Windows.Controls.Label lblHints;
-        internal GdPicture14.WPF.GdViewer gdvwBooklet;
-        internal DevExpress.Xpf.Docking.LayoutPanel dlplScoring;
-        internal System.Windows.Controls.Label lblBookletID;
-        internal System.Windows.Controls.Label lblBookletTimeConsumed;
-        internal DevExpress.Xpf.Grid.GridControl dgdcScoringMarks;
-        internal DevExpress.Xpf.Grid.GridSummaryItem dgsiAwardedMarksTotal;
-        internal DevExpress.Xpf.Grid.GridControl dgdcQuestions;
 
         private double _TotalMarks = 0;
 

@@ -1,4 +1,3 @@
-using ePen.CustomControls;
 using ePen.Services;
 using System;
 using System.Windows;

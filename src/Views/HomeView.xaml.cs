@@ -2,7 +2,6 @@ using Autofac;
 using ePen.Helpers;
 using ePen.Models;
 using ePen.Services;
-using ePen.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Linq;

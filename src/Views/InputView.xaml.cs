@@ -1,4 +1,3 @@
-using ePen.CustomControls;
 using System;
 using System.Windows;
 using System.Windows.Controls;

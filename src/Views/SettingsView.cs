@@ -1,7 +1,5 @@
 namespace ePen.Views
 {
-    using ePen.Context;
-    using ePen.ViewModels;
     using System.Windows.Controls;
 
     /// <summary>

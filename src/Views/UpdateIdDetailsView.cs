@@ -1,6 +1,5 @@
 namespace ePen.Views
 {
-    using ePen.Context;
     using ePen.Models;
     using ePen.Services;
     using System;

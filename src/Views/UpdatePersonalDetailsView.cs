@@ -1,9 +1,7 @@
 namespace ePen.Views
 {
-    using ePen.Enums;
     using ePen.Models;
     using ePen.Services;
-    using ePen.ViewModels;
     using System;
     using System.Net.Mail;
     using System.Text.RegularExpressions;

@@ -1,7 +1,6 @@
 namespace ePen.Views
 {
     using ePen.Models;
-    using ePen.ViewModels;
     using System;
     using System.Windows;
     using System.Windows.Controls;
