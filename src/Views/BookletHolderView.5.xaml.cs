@@ -16,6 +16,7 @@ using DevExpress.Xpf.Grid;
 using ePen.Models;
 using ePen.Models.Enums;
 using Autofac;
+using ePen.Helpers;
 using GdPicture14;
 using GdPicture14.Annotations;
 
@@ -26,16 +27,23 @@ namespace ePen.Views
 	/// </summary>
 	public partial class BookletHolderView : UserControl
 	{
-		private void UpdateBookletRejectionReason()
+		/// <summary>
+		/// Asks for the rejection reasons in a pop-up; returns true when the valuator cancelled,
+		/// and otherwise sets the comments to the ticked and typed reasons.
+		/// </summary>
+		private bool UpdateBookletRejectionReason(ref string comments)
 		{
-			StopTimer();
+			var rejectionReasonView = Bootstrapper.Container.Resolve<vwUpdateBookletRejectionReason>();
+			Globals.LoadPopupWindow(rejectionReasonView, Window.GetWindow(this), "Rejection Reason", 300, 450);
+			comments = rejectionReasonView.Comments;
+			return !rejectionReasonView.IsSaved;
 		}
 
 		private async Task<int> SubmitAsync(bool isValid, string comments, BookletSubmissionTypes submissionType)
 		{
 			// A rejection stops the timer before the status is saved.
 			if (!isValid)
-				UpdateBookletRejectionReason();
+				StopTimer();
 
 			if (isValid)
 			{
@@ -75,15 +83,17 @@ namespace ePen.Views
 			gdvwBooklet.DisplayPage(currentPageIndex);
 
 			// Only annotations with a non-empty Tag are counted. Score notes are tagged with their
-			// question id, so untagged drawings never count.
-			return (numberOfTags == 3);
+			// question id, so untagged drawings never count; each attempted question needs one.
+			var sections = (IEnumerable<QuestionPaperSectionScoreSummaryModel>)dgdcScoringMarks.ItemsSource;
+			return (numberOfTags == sections.SelectMany(qpss => qpss.QuestionsScore).Count(qs => qs.IsAttempted));
 		}
 
 		private bool IsAllQuestionsMarked()
 		{
 			var sections = (IEnumerable<QuestionPaperSectionScoreSummaryModel>)dgdcScoringMarks.ItemsSource;
 			var scoredQuestions = sections.SelectMany(qpss => qpss.QuestionsScore).Where(qs => qs.IsAttempted).ToList();
-			return (scoredQuestions.Count == 3);
+			// The paper asks for NoOfQuestionsAnswerable questions from each section.
+			return (scoredQuestions.Count == sections.Sum(qpss => qpss.QPSection.NoOfQuestionsAnswerable));
 		}
 
 		private async Task<int> SubmitAndLoadNewBookletAsync()
@@ -128,8 +138,15 @@ namespace ePen.Views
 			gdvwBooklet.Focus();
 			drpgSubmit.IsEnabled = false;
 
+			string comments = string.Empty;
+			// As with the summary on Submit, a true result keeps the examiner on this booklet.
+			if (UpdateBookletRejectionReason(ref comments))
+			{
+				CheckAndEnableSubmitButtons();
+				return -1;
+			}
 			StopTimer();
-			int affectedRecordsCount = await SubmitAsync(false, string.Empty, BookletSubmissionTypes.Reject);
+			int affectedRecordsCount = await SubmitAsync(false, comments, BookletSubmissionTypes.Reject);
 			string bookletCode = await LoadBookletAndScoringTemplateAsync();
 			
 			return affectedRecordsCount;

@@ -1,5 +1,6 @@
 using ePen.Services;
 using System;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -50,7 +51,7 @@ namespace ePen.Views
         /// matches, new differs from current. The first failure throws and its message reaches the
         /// user.
         /// </summary>
-        private void ChangePassword(string valuatorCode, string password, string newPassword, string confirmPassword)
+        private async Task ChangePassword(string valuatorCode, string password, string newPassword, string confirmPassword)
         {
             if (string.IsNullOrEmpty(password))
                 throw new Exception("Invalid Password");
@@ -65,9 +66,9 @@ namespace ePen.Views
                 throw new Exception("Password and New password cannot be same.");
 
 
-            // The returned task is not awaited, so success is reported before the service call
-            // completes and its errors are not caught here.
-            this._accountService.ChangePasswordAsync(valuatorCode, password, newPassword);
+            // Awaited, so a refusal from the server reaches the caller's catch and success is
+            // reported only after the change.
+            await this._accountService.ChangePasswordAsync(valuatorCode, password, newPassword);
 
         }
 
@@ -83,12 +84,12 @@ namespace ePen.Views
 
         #region EVENT HANDLERS
 
-        private void sbtnUpdate_Click(object sender, RoutedEventArgs e)
+        private async void sbtnUpdate_Click(object sender, RoutedEventArgs e)
         {
             try
             {
                 // All three fields are upper-cased, matching the upper-casing done at login.
-                this.ChangePassword(Globals.CurrentValuator.Code, this.dpwdPassword.Text.ToUpper(), this.dpwdNewPassword.Text.ToUpper(), this.dpwdConfirmPassword.Text.ToUpper());
+                await this.ChangePassword(Globals.CurrentValuator.Code, this.dpwdPassword.Text.ToUpper(), this.dpwdNewPassword.Text.ToUpper(), this.dpwdConfirmPassword.Text.ToUpper());
                 Globals.ShowInformationMessage("Password changed successfully.");
                 Close();
             }

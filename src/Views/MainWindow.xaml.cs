@@ -207,6 +207,7 @@ namespace ePen.Views
                 LoadValuatorDetailsScreens();
                 UpdateValuatorName();
                 UpdateStatusBar();
+                ShowHomeView();
                 ResetTimer();
             }
             catch (Exception ex)
@@ -234,6 +235,13 @@ namespace ePen.Views
             // returned.
             UpdateValuatorValuatedBookletSummary();
             UpdateCurrentTime();
+        }
+
+        private void ShowHomeView()
+        {
+            var container = Bootstrapper.Container;
+            var homeView = container.Resolve<HomeView>();
+            grdViewer.Children.Add(homeView);
         }
 
         private void ShowValuationScreen()
