@@ -103,9 +103,19 @@ namespace DevExpress.Xpf.Bars
             var binding = new Binding(nameof(EditValue)) { Source = this, Mode = BindingMode.TwoWay };
             if (EditSettings is ComboBoxEditSettings comboSettings)
             {
-                var comboBox = new ComboBox { DisplayMemberPath = comboSettings.DisplayMember, SelectedValuePath = comboSettings.ValueMember, ItemsSource = comboSettings.ItemsSource };
-                comboSettings.ItemsSourceChanged += (s, args) => comboBox.ItemsSource = comboSettings.ItemsSource;
-                comboBox.SetBinding(string.IsNullOrEmpty(comboSettings.ValueMember) ? Selector.SelectedItemProperty : Selector.SelectedValueProperty, binding);
+                var comboBox = new ComboBox();
+                // The settings' members may change after this, so the combo box follows each new
+                // items source.
+                void Bind()
+                {
+                    BindingOperations.ClearAllBindings(comboBox);
+                    comboBox.DisplayMemberPath = comboSettings.DisplayMember;
+                    comboBox.SelectedValuePath = comboSettings.ValueMember;
+                    comboBox.ItemsSource = comboSettings.ItemsSource;
+                    comboBox.SetBinding(string.IsNullOrEmpty(comboSettings.ValueMember) ? Selector.SelectedItemProperty : Selector.SelectedValueProperty, binding);
+                }
+                Bind();
+                comboSettings.ItemsSourceChanged += (s, args) => Bind();
                 editor = comboBox;
             }
             else if (EditSettings is DateEditSettings)

@@ -306,7 +306,17 @@ namespace DevExpress.Xpf.Grid
             var rowHandle = RowList.IndexOf(e.Row.Item);
             var property = e.Row.Item.GetType().GetProperty(column.FieldName);
             if (property == null) return;
-            var validation = new GridCellValidationEventArgs(View, e.Row.Item, column, ConvertTo(property, ((TextBox)e.EditingElement).Text), GetCellValue(rowHandle, column.FieldName));
+            object value;
+            try
+            {
+                value = ConvertTo(property, ((TextBox)e.EditingElement).Text);
+            }
+            catch (FormatException ex)
+            {
+                e.Row.ToolTip = ex.Message;
+                return;
+            }
+            var validation = new GridCellValidationEventArgs(View, e.Row.Item, column, value, GetCellValue(rowHandle, column.FieldName));
             if ((View as TableView)?.Validate(validation) == false)
             {
                 e.Row.ToolTip = validation.ErrorContent;
