@@ -58,9 +58,9 @@ namespace GdPicture14
     {
         private readonly List<string> _images = new List<string>();
 
-        public string FilePath { get; private set; }
-        public int PageCount { get; private set; }
-        public int SelectedPage { get; private set; }
+        internal string FilePath { get; private set; }
+        internal int PageCount { get; private set; }
+        internal int SelectedPage { get; private set; }
 
         public GdPictureStatus LoadFromFile(string filePath, bool loadInMemory)
         {
@@ -114,7 +114,7 @@ namespace GdPicture14
         private string _filePath;
 
         public int PageCount { get; private set; }
-        public int SelectedPage { get; private set; }
+        private int SelectedPage { get; set; }
         private List<Annotation> Current => _pages.TryGetValue(SelectedPage, out var list) ? list : (_pages[SelectedPage] = new List<Annotation>());
 
         public GdPictureStatus InitFromFile(string filePath)
@@ -208,7 +208,7 @@ namespace GdPicture14
 
     public class AnnotationEditor
     {
-        public AnnotationManager Manager { get; private set; }
+        private AnnotationManager Manager { get; set; }
 
         public void InitFromAnnotationManager(AnnotationManager manager)
         {

@@ -60,12 +60,12 @@ namespace GdPicture14.WPF
         public int PageCount { get; private set; }
         public ViewerMouseMode MouseMode { get; set; }
         public ViewerZoomMode ZoomMode { get; set; }
-        public double Zoom { get; private set; } = 1;
+        private double Zoom { get; set; } = 1;
         public double MagnifierZoom { get; set; }
         public double MagnifierWidth { get; set; }
         public double MagnifierHeight { get; set; }
         public bool VerticalScrollBarVisible => false;
-        public int SelectedAnnotationIdx { get; set; } = -1;
+        private int SelectedAnnotationIdx { get; set; } = -1;
         private GdPictureStatus Status { get; set; } = GdPictureStatus.OK;
 
         public event PageChangedEventHandler PageChanged;
@@ -210,7 +210,7 @@ namespace GdPicture14.WPF
         private readonly List<Color> _backgroundColors = new List<Color>();
 
         public int ItemCount => _backgroundColors.Count;
-        public int SelectedItem { get; private set; } = -1;
+        private int SelectedItem { get; set; } = -1;
 
         public void LoadFromGdViewer(GdViewer viewer)
         {
