@@ -462,13 +462,13 @@ namespace ePenApi
             };
         }
 
-        public int UpdateRetotallingStatus(RetotallingStatusRequest request)
+        public int UpdateRetotallingStatus(RetotallingBookletStatusModel request)
         {
             var booklet = _retotalling.FirstOrDefault(r => r.BookletCode == request.BookletCode && r.SubjectCode == request.SubjectCode && r.ValuationTypeCode == request.ValuationTypeCode)
                 ?? throw new ApiException("Booklet " + request.BookletCode + " is not waiting for re-totalling.");
             if (booklet.ValuatorCode != request.ValuatorCode)
                 throw new ApiException("Booklet " + request.BookletCode + " is allotted to another valuator.");
-            if (request.Status == RetotallingStatuses.NotSubmitted)
+            if ((request.Status ?? RetotallingStatuses.NotSubmitted) == RetotallingStatuses.NotSubmitted)
                 throw new ApiException("The re-totalling status must be Valid or Invalid.");
             booklet.Status = request.Status;
             booklet.Remarks = request.Remarks;
@@ -492,10 +492,9 @@ namespace ePenApi
             }).ToList();
         }
 
+        /// <summary>The booklets the valuator submitted or rejected in the subject; callers check the codes first.</summary>
         private List<Allotment> Valuated(string valuatorCode, string subjectCode, string examinationCode)
         {
-            FindValuator(valuatorCode);
-            FindSubject(examinationCode, subjectCode);
             return _allotments.Where(a => a.Booklet.ValuatorCode == valuatorCode && a.Booklet.SubjectCode == subjectCode && a.Booklet.ExaminationCode == examinationCode && a.IsValuated).ToList();
         }
 
@@ -505,8 +504,8 @@ namespace ePenApi
                 && !DateTime.TryParseExact(valuationDate, "dd-MMM-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
                 throw new ApiException("Invalid valuation date " + valuationDate + ".");
             var valuator = FindValuator(valuatorCode);
-            var examination = _seed.Examinations.First(e => e.Code == examinationCode);
             var subject = FindSubject(examinationCode, subjectCode);
+            var examination = _seed.Examinations.First(e => e.Code == examinationCode);
             return Valuated(valuatorCode, subjectCode, examinationCode).Where(a => a.SubmittedOn?.Date == date.Date).OrderBy(a => a.SubmittedOn).Select((a, index) => new vwBookletScoreSummaryModel
             {
                 BookletSummaryReportTitle = examination.ReportTitle, BookletSummarySubTitle1 = subject.ReportTitle, BookletSummarySubTitle2 = "Daily Booklet Summary",
@@ -519,6 +518,7 @@ namespace ePenApi
         public IEnumerable<vwValuatorDailyBookletsCountModel> GetBookletsCount(string valuatorCode, string subjectCode, string examinationCode)
         {
             var valuator = FindValuator(valuatorCode);
+            FindSubject(examinationCode, subjectCode);
             var examination = _seed.Examinations.First(e => e.Code == examinationCode);
             var valuated = Valuated(valuatorCode, subjectCode, examinationCode);
             var sessions = _sessions.Where(s => s.ValuatorCode == valuatorCode).ToList();
@@ -549,15 +549,5 @@ namespace ePenApi
         public BookletSubmissionTypes? SubmissionType { get; set; }
         public AllotedBookletStatuses Status { get; set; }
         public string PDFFile { get; set; }
-    }
-
-    public class RetotallingStatusRequest
-    {
-        public string BookletCode { get; set; }
-        public string SubjectCode { get; set; }
-        public string ValuationTypeCode { get; set; }
-        public string ValuatorCode { get; set; }
-        public RetotallingStatuses Status { get; set; }
-        public string Remarks { get; set; }
     }
 }

@@ -95,7 +95,7 @@ namespace ePenApi
             app.MapGet("/v1/ValuatorIdentity/{valuatorCode}", (string valuatorCode) => Reply(state, () => state.GetDetail(valuatorCode, v => v.IdentityDetail)));
             app.MapPost("/v1/ValuatorValuationSetting", (ValuatorValuationSettingModel body) => Reply(state, () => state.SaveValuationSetting(body)));
 
-            app.MapPut("/v1/Booklet", (RetotallingStatusRequest body) => Reply(state, () => state.UpdateRetotallingStatus(body)));
+            app.MapPut("/v1/Booklet", (RetotallingBookletStatusModel body) => Reply(state, () => state.UpdateRetotallingStatus(body)));
             app.MapGet("/v1/Booklet/{examinationCode}/{subjectCode}/{bookletCode}/pdf", (string examinationCode, string subjectCode, string bookletCode) =>
             {
                 try
