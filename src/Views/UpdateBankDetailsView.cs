@@ -74,10 +74,9 @@ namespace ePen.Views
         }
 
         /// <summary>
-        /// Despite its name this runs synchronously; the checks throw before any save, and the
-        /// message is what the user sees.
+        /// The checks throw before any save, and the message is what the user sees.
         /// </summary>
-        private void SaveValuatorBankDetailsAsync(string valuatorCode, string accountNo, string bankName, string branch, string ifscCode, AccountTypes accountType)
+        private async Task SaveValuatorBankDetailsAsync(string valuatorCode, string accountNo, string bankName, string branch, string ifscCode, AccountTypes accountType)
         {
             if (string.IsNullOrEmpty(accountNo))
                 throw new Exception("Account No cannot be blank.");
@@ -101,9 +100,9 @@ namespace ePen.Views
                 ValuatorCode = valuatorCode
             };
 
-            // The returned task is not awaited, so the success message and Close follow at once,
-            // and a failed save is never reported here.
-            _bankService.SaveValuatorBankDetailsAsync(bankDetails);
+            // Awaited, so a refusal from the server reaches the caller's catch and success is
+            // reported only after the save.
+            await _bankService.SaveValuatorBankDetailsAsync(bankDetails);
         }
         #endregion
 
@@ -130,11 +129,11 @@ namespace ePen.Views
         /// SelectedItem is a DevExpress EnumMemberInfo; with nothing selected the cast gives null
         /// and reading Id throws, which the catch shows.
         /// </summary>
-        private void sbtnUpdate_Click(object sender, RoutedEventArgs e)
+        private async void sbtnUpdate_Click(object sender, RoutedEventArgs e)
         {
             try
             {
-                SaveValuatorBankDetailsAsync(
+                await SaveValuatorBankDetailsAsync(
                     Globals.CurrentValuator.Code,
                     dtxtAccountNo.Text,
                     dtxtBankName.Text,
