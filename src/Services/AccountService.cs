@@ -39,7 +39,7 @@ namespace ePen.Services
             var data = new APIResponse();
             try
             {
-                data = JsonConvert.DeserializeObject<APIResponse>(result);
+                data = JsonConvert.DeserializeObject<APIResponse>(result) ?? new APIResponse { Message = response.ReasonPhrase };
             }
             catch (Exception)
             {
@@ -70,7 +70,7 @@ namespace ePen.Services
             var data = new APIResponse();
             try
             {
-                data = JsonConvert.DeserializeObject<APIResponse>(result);
+                data = JsonConvert.DeserializeObject<APIResponse>(result) ?? new APIResponse { Message = response.ReasonPhrase };
             }
             catch (Exception)
             {

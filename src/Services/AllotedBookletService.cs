@@ -62,7 +62,7 @@ namespace ePen.Services
             var data = new APIResponse();
             try
             {
-                data = JsonConvert.DeserializeObject<APIResponse>(result);
+                data = JsonConvert.DeserializeObject<APIResponse>(result) ?? new APIResponse { Message = response.ReasonPhrase };
             }
             catch (Exception)
             {
@@ -90,7 +90,7 @@ namespace ePen.Services
 
             var result = await response.Content.ReadAsStringAsync();
 
-            var data = JsonConvert.DeserializeObject<APIResponse>(result);
+            var data = JsonConvert.DeserializeObject<APIResponse>(result) ?? new APIResponse { Message = response.ReasonPhrase };
 
             if (!data.Succeed) throw new Exception(GetErrorMessage(data));
 
@@ -110,7 +110,7 @@ namespace ePen.Services
 
             var result = await response.Content.ReadAsStringAsync();
 
-            var data = JsonConvert.DeserializeObject<APIResponse>(result);
+            var data = JsonConvert.DeserializeObject<APIResponse>(result) ?? new APIResponse { Message = response.ReasonPhrase };
 
             if (!data.Succeed) throw new Exception(GetErrorMessage(data));
 

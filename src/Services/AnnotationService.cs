@@ -35,7 +35,7 @@ namespace ePen.Services
             var data = new APIResponse();
             try
             {
-                data = JsonConvert.DeserializeObject<APIResponse>(result);
+                data = JsonConvert.DeserializeObject<APIResponse>(result) ?? new APIResponse { Message = response.ReasonPhrase };
             }
             catch (Exception)
             {
@@ -67,7 +67,7 @@ namespace ePen.Services
             var data = new APIResponse();
             try
             {
-                data = JsonConvert.DeserializeObject<APIResponse>(result);
+                data = JsonConvert.DeserializeObject<APIResponse>(result) ?? new APIResponse { Message = response.ReasonPhrase };
             }
             catch (Exception)
             {
@@ -91,7 +91,7 @@ namespace ePen.Services
             var data = new APIResponse();
             try
             {
-                data = JsonConvert.DeserializeObject<APIResponse>(result);
+                data = JsonConvert.DeserializeObject<APIResponse>(result) ?? new APIResponse { Message = response.ReasonPhrase };
             }
             catch (Exception)
             {

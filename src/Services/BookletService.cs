@@ -56,7 +56,7 @@ namespace ePen.Services
             // raw text as the message so it is not lost.
             try
             {
-                response = JsonConvert.DeserializeObject<APIResponse>(result);
+                response = JsonConvert.DeserializeObject<APIResponse>(result) ?? new APIResponse { Message = message.ReasonPhrase };
             }
             catch (Exception)
             {
@@ -88,7 +88,7 @@ namespace ePen.Services
             string result = await message.Content.ReadAsStringAsync();
             // There is no try/catch here, so a body that isn't JSON throws the Newtonsoft
             // exception instead of the raw text.
-            DocumentResponse response = JsonConvert.DeserializeObject<DocumentResponse>(result);
+            DocumentResponse response = JsonConvert.DeserializeObject<DocumentResponse>(result) ?? new DocumentResponse { Message = message.ReasonPhrase };
             if (!response.Succeed)
                 throw new Exception(GetErrorMessage(response) ?? "");
             // A successful response with no data returns null rather than a path, and callers must
@@ -139,11 +139,10 @@ namespace ePen.Services
             string bookletCode
         )
         {
-            // The same endpoint as GetBookletPDFAsync is called. valuationTypeCode is never sent.
             HttpResponseMessage message = await APIClient.GetAsync(URLPath + "/" + examinationCode + "/" + subjectCode + "/"
-                + bookletCode + "/pdf");
+                + valuationTypeCode + "/" + bookletCode + "/pdf");
             string result = await message.Content.ReadAsStringAsync();
-            DocumentResponse response = JsonConvert.DeserializeObject<DocumentResponse>(result);
+            DocumentResponse response = JsonConvert.DeserializeObject<DocumentResponse>(result) ?? new DocumentResponse { Message = message.ReasonPhrase };
             if (!response.Succeed)
                 throw new Exception(GetErrorMessage(response) ?? "");
             if (response.Data == null)

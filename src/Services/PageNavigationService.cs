@@ -39,7 +39,7 @@ namespace ePen.Services
             APIResponse response = new APIResponse();
             try
             {
-                response = JsonConvert.DeserializeObject<APIResponse>(result);
+                response = JsonConvert.DeserializeObject<APIResponse>(result) ?? new APIResponse { Message = message.ReasonPhrase };
             }
             catch (Exception ex)
             {
@@ -72,7 +72,7 @@ namespace ePen.Services
             // Unlike AddPageNavigationAsync, this call has no try/catch, so a body that isn't JSON
             // throws the serializer's exception, not the raw text. A null body gives a null
             // response and the next line throws NullReferenceException.
-            APIResponse response = JsonConvert.DeserializeObject<APIResponse>(result);
+            APIResponse response = JsonConvert.DeserializeObject<APIResponse>(result) ?? new APIResponse { Message = message.ReasonPhrase };
             if (!response.Succeed)
                 throw new Exception(GetErrorMessage(response));
 
@@ -98,7 +98,7 @@ namespace ePen.Services
             HttpResponseMessage message = await APIClient.GetAsync(URLPath + "/" + bookletCode + "/" + subjectCode + "/"
                 + valuationTypeCode + "/booklet");
             string result = await message.Content.ReadAsStringAsync();
-            APIResponse response = JsonConvert.DeserializeObject<APIResponse>(result);
+            APIResponse response = JsonConvert.DeserializeObject<APIResponse>(result) ?? new APIResponse { Message = message.ReasonPhrase };
             if (!response.Succeed)
                 throw new Exception(GetErrorMessage(response));
 

@@ -38,7 +38,7 @@ namespace ePen.Services
             APIResponse response = new APIResponse();
             try
             {
-                response = JsonConvert.DeserializeObject<APIResponse>(result);
+                response = JsonConvert.DeserializeObject<APIResponse>(result) ?? new APIResponse { Message = message.ReasonPhrase };
             }
             catch (Exception ex)
             {
@@ -65,8 +65,8 @@ namespace ePen.Services
             HttpResponseMessage message = await APIClient.GetAsync(URLPath + "/" + valuatorCode);
             string result = await message.Content.ReadAsStringAsync();
             // There is no try/catch, so a body that isn't JSON throws the serializer's own
-            // exception, and an empty body leaves response null.
-            APIResponse response = JsonConvert.DeserializeObject<APIResponse>(result);
+            // exception; an empty body fails with the status's reason phrase.
+            APIResponse response = JsonConvert.DeserializeObject<APIResponse>(result) ?? new APIResponse { Message = message.ReasonPhrase };
             if (!response.Succeed)
                 throw new Exception(GetErrorMessage(response));
 

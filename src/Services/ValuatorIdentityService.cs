@@ -37,7 +37,7 @@ namespace ePen.Services
             APIResponse response = new APIResponse();
             try
             {
-                response = JsonConvert.DeserializeObject<APIResponse>(result);
+                response = JsonConvert.DeserializeObject<APIResponse>(result) ?? new APIResponse { Message = message.ReasonPhrase };
             }
             catch (Exception ex)
             {
@@ -65,7 +65,7 @@ namespace ePen.Services
             string result = await message.Content.ReadAsStringAsync();
             // Without a try/catch, a body that isn't JSON surfaces as a serializer exception,
             // unlike SaveValuatorIdentityAsync.
-            APIResponse response = JsonConvert.DeserializeObject<APIResponse>(result);
+            APIResponse response = JsonConvert.DeserializeObject<APIResponse>(result) ?? new APIResponse { Message = message.ReasonPhrase };
             if (!response.Succeed)
                 throw new Exception(GetErrorMessage(response));
 

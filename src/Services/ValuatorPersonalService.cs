@@ -38,7 +38,7 @@ namespace ePen.Services
             APIResponse response = new APIResponse();
             try
             {
-                response = JsonConvert.DeserializeObject<APIResponse>(result);
+                response = JsonConvert.DeserializeObject<APIResponse>(result) ?? new APIResponse { Message = message.ReasonPhrase };
             }
             catch (Exception ex)
             {
@@ -69,7 +69,7 @@ namespace ePen.Services
             {
                 // A body that isn't JSON is rethrown with the raw text, so the server's error page
                 // reaches the caller.
-                response = JsonConvert.DeserializeObject<APIResponse>(result);
+                response = JsonConvert.DeserializeObject<APIResponse>(result) ?? new APIResponse { Message = message.ReasonPhrase };
             }
             catch (Exception ex)
             {

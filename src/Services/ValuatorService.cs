@@ -3,6 +3,7 @@ using ePen.Models.Enums;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -45,7 +46,7 @@ namespace ePen.Services
             APIResponse response = new APIResponse();
             try
             {
-                response = JsonConvert.DeserializeObject<APIResponse>(result);
+                response = JsonConvert.DeserializeObject<APIResponse>(result) ?? new APIResponse { Message = message.ReasonPhrase };
             }
             catch (Exception ex)
             {
@@ -74,7 +75,7 @@ namespace ePen.Services
             APIResponse response = new APIResponse();
             try
             {
-                response = JsonConvert.DeserializeObject<APIResponse>(result);
+                response = JsonConvert.DeserializeObject<APIResponse>(result) ?? new APIResponse { Message = message.ReasonPhrase };
             }
             catch (Exception ex)
             {
@@ -111,7 +112,7 @@ namespace ePen.Services
             APIResponse response = new APIResponse();
             // No try/catch here, so a body that isn't JSON throws the serializer's exception. The
             // APIResponse created just above is always overwritten.
-            response = JsonConvert.DeserializeObject<APIResponse>(result);
+            response = JsonConvert.DeserializeObject<APIResponse>(result) ?? new APIResponse { Message = message.ReasonPhrase };
             if (!response.Succeed)
                 throw new Exception(GetErrorMessage(response) ?? "");
             // Null Data means no booklet is left to mark, and the method returns null.
@@ -144,7 +145,7 @@ namespace ePen.Services
             APIResponse response = new APIResponse();
             try
             {
-                response = JsonConvert.DeserializeObject<APIResponse>(result);
+                response = JsonConvert.DeserializeObject<APIResponse>(result) ?? new APIResponse { Message = message.ReasonPhrase };
             }
             catch (Exception ex)
             {
@@ -174,7 +175,7 @@ namespace ePen.Services
             HttpResponseMessage message = await APIClient.GetAsync(URLPath + "/" + valuatorCode + "/valuatedbookletsummary");
             string result = await message.Content.ReadAsStringAsync();
             APIResponse response = new APIResponse();
-            response = JsonConvert.DeserializeObject<APIResponse>(result);
+            response = JsonConvert.DeserializeObject<APIResponse>(result) ?? new APIResponse { Message = message.ReasonPhrase };
             if (!response.Succeed)
                 throw new Exception(GetErrorMessage(response) ?? "");
             if (response.Data == null)
@@ -197,15 +198,14 @@ namespace ePen.Services
         public async Task<IEnumerable<vwBookletScoreSummaryModel>> GetBookletScoreSummaryAsync(
             string examinationCode, string subjectCode, string valuatorCode, DateTime valuationDate)
         {
-            // The date is formatted "dd-MMM-yyyy" in the current culture, for example 05-Mar-2024,
-            // so a non-English culture changes the month text in the URL. Path order is valuator,
-            // date, subject, exam.
-            HttpResponseMessage message = await APIClient.GetAsync(URLPath + "/" + valuatorCode + "/" + valuationDate.ToString("dd-MMM-yyyy") + "/" + subjectCode + "/" + examinationCode + "/bookletscoresummary");
+            // The date is formatted "dd-MMM-yyyy" with English month names whatever the current
+            // culture, for example 05-Mar-2024. Path order is valuator, date, subject, exam.
+            HttpResponseMessage message = await APIClient.GetAsync(URLPath + "/" + valuatorCode + "/" + valuationDate.ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture) + "/" + subjectCode + "/" + examinationCode + "/bookletscoresummary");
             string result = await message.Content.ReadAsStringAsync();
             APIResponse response = new APIResponse();
             try
             {
-                response = JsonConvert.DeserializeObject<APIResponse>(result);
+                response = JsonConvert.DeserializeObject<APIResponse>(result) ?? new APIResponse { Message = message.ReasonPhrase };
             }
             catch (Exception ex)
             {
@@ -240,7 +240,7 @@ namespace ePen.Services
             APIResponse response = new APIResponse();
             try
             {
-                response = JsonConvert.DeserializeObject<APIResponse>(result);
+                response = JsonConvert.DeserializeObject<APIResponse>(result) ?? new APIResponse { Message = message.ReasonPhrase };
             }
             catch (Exception ex)
             {

@@ -38,7 +38,7 @@ namespace ePen.Services
 			APIResponse response = new APIResponse();
 			try
 			{
-				response = JsonConvert.DeserializeObject<APIResponse>(result);
+				response = JsonConvert.DeserializeObject<APIResponse>(result) ?? new APIResponse { Message = message.ReasonPhrase };
 			}
 			catch (Exception ex)
 			{

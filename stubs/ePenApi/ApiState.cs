@@ -46,6 +46,8 @@ namespace ePenApi
         public DateTime AllotedOn { get; set; }
         public DateTime? SubmittedOn { get; set; }
         public Dictionary<int, double> Scores { get; set; }
+        /// <summary>The PDF uploaded on submission, a file beside seed.json.</summary>
+        public string PDFFilePath { get; set; }
     }
 
     public class SeedRetotalling
@@ -116,7 +118,8 @@ namespace ePenApi
                 var allotment = new Allotment
                 {
                     Booklet = new AllotedBookletModel { BookletCode = seeded.BookletCode, SubjectCode = seeded.SubjectCode, ValuationTypeCode = seeded.ValuationTypeCode, ValuatorCode = seeded.ValuatorCode, ExaminationCode = seeded.ExaminationCode, Status = seeded.Status, AllotedOn = seeded.AllotedOn },
-                    SubmittedOn = seeded.SubmittedOn
+                    SubmittedOn = seeded.SubmittedOn,
+                    PDFFile = seeded.PDFFilePath == null ? null : File.ReadAllBytes(Path.Combine(baseDirectory, seeded.PDFFilePath))
                 };
                 foreach (var score in seeded.Scores)
                     SetScore(allotment, score.Key, true, score.Value, seeded.SubmittedOn ?? seeded.AllotedOn);
@@ -329,6 +332,20 @@ namespace ePenApi
             return (booklet.Code, File.ReadAllBytes(Path.Combine(_baseDirectory, booklet.FilePath)));
         }
 
+        /// <summary>
+        /// The valued copy of a booklet waiting for re-totalling under that valuation type: the PDF
+        /// uploaded when it was submitted under the valuation type it is re-totalled from.
+        /// </summary>
+        public (string FileName, byte[] Content) GetRetotallingBookletPDF(string examinationCode, string subjectCode, string valuationTypeCode, string bookletCode)
+        {
+            if (!_retotalledUnder.TryGetValue(bookletCode + "/" + subjectCode + "/" + valuationTypeCode, out var valuedUnder))
+                throw new ApiException("Booklet " + bookletCode + " is not waiting for re-totalling.");
+            var allotment = FindAllotment(bookletCode, subjectCode, valuedUnder);
+            if (allotment.Booklet.ExaminationCode != examinationCode || allotment.PDFFile == null)
+                throw new ApiException("Booklet " + bookletCode + " has no valued copy.");
+            return (bookletCode, allotment.PDFFile);
+        }
+
         /// <summary>Stores a submission or rejection: status, comments, type and uploaded PDF.</summary>
         public int Submit(SubmissionRequest submission)
         {
@@ -500,8 +517,7 @@ namespace ePenApi
 
         public IEnumerable<vwBookletScoreSummaryModel> GetBookletScoreSummary(string valuatorCode, string valuationDate, string subjectCode, string examinationCode)
         {
-            if (!DateTime.TryParseExact(valuationDate, "dd-MMM-yyyy", CultureInfo.CurrentCulture, DateTimeStyles.None, out var date)
-                && !DateTime.TryParseExact(valuationDate, "dd-MMM-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
+            if (!DateTime.TryParseExact(valuationDate, "dd-MMM-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var date))
                 throw new ApiException("Invalid valuation date " + valuationDate + ".");
             var valuator = FindValuator(valuatorCode);
             var subject = FindSubject(examinationCode, subjectCode);

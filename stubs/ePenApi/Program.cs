@@ -69,6 +69,19 @@ namespace ePenApi
             }
         }
 
+        private static IResult Document(ApiState state, Func<(string FileName, byte[] Content)> action)
+        {
+            try
+            {
+                var pdf = state.Run(action);
+                return Results.Json(new DocumentResponse { Succeed = true, FileName = pdf.FileName, FileCreatedOn = DateTime.Now, Data = Convert.ToBase64String(pdf.Content) });
+            }
+            catch (ApiException ex)
+            {
+                return Results.Json(new DocumentResponse { Succeed = false, Message = ex.Message });
+            }
+        }
+
         private static void MapRoutes(WebApplication app, ApiState state)
         {
             app.MapPost("/account/authenticate", (LoginRequest body) => Reply(state, () => state.Authenticate(body.ValuatorCode, body.Password)));
@@ -97,17 +110,9 @@ namespace ePenApi
 
             app.MapPut("/v1/Booklet", (RetotallingBookletStatusModel body) => Reply(state, () => state.UpdateRetotallingStatus(body)));
             app.MapGet("/v1/Booklet/{examinationCode}/{subjectCode}/{bookletCode}/pdf", (string examinationCode, string subjectCode, string bookletCode) =>
-            {
-                try
-                {
-                    var pdf = state.Run(() => state.GetBookletPDF(examinationCode, subjectCode, bookletCode));
-                    return Results.Json(new DocumentResponse { Succeed = true, FileName = pdf.FileName, FileCreatedOn = DateTime.Now, Data = Convert.ToBase64String(pdf.Content) });
-                }
-                catch (ApiException ex)
-                {
-                    return Results.Json(new DocumentResponse { Succeed = false, Message = ex.Message });
-                }
-            });
+                Document(state, () => state.GetBookletPDF(examinationCode, subjectCode, bookletCode)));
+            app.MapGet("/v1/Booklet/{examinationCode}/{subjectCode}/{valuationTypeCode}/{bookletCode}/pdf", (string examinationCode, string subjectCode, string valuationTypeCode, string bookletCode) =>
+                Document(state, () => state.GetRetotallingBookletPDF(examinationCode, subjectCode, valuationTypeCode, bookletCode)));
 
             app.MapPost("/v1/AllotedBooklet", (SubmissionRequest body) => Reply(state, () => state.Submit(body)));
             app.MapGet("/v1/AllotedBooklet/{bookletCode}/{subjectCode}/{valuationTypeCode}/{valuatorCode}", (string bookletCode, string subjectCode, string valuationTypeCode, string valuatorCode) =>

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -28,7 +29,7 @@ namespace ePen.Tests
 
             Assert.Equal(ValuationProcessTypes.Retotalling, setting.ValuationType.ProcessType);
             Assert.Equal("B0101", booklet.BookletCode);
-            Assert.StartsWith("%PDF", File.ReadAllText(pdfPath));
+            Assert.Equal(File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "valued.pdf")), File.ReadAllBytes(pdfPath));
             Assert.Equal(26, scores.Sum(s => s.MarksScored));
             Assert.Equal("1", scores.First().DisplayNo);
             Assert.Equal(1, affected);
@@ -52,6 +53,7 @@ namespace ePen.Tests
 
             var examinations = await api.Resolve<IExaminationService>().GetExaminationsAsync();
             var subjects = await api.Resolve<IExaminationSubjectService>().GetExaminationSubjectsAsync("EX2026");
+            CultureInfo.CurrentCulture = new CultureInfo("ru-RU");
             var bookletSummary = (await valuators.GetBookletScoreSummaryAsync("EX2026", "MATH", valuator.Code, DateTime.Today)).Single();
             var counts = await valuators.GetBookletsCountAsync("EX2026", "MATH", valuator.Code);
 
