@@ -168,7 +168,7 @@ namespace ePen.Views
             this.Minimum_Time_To_Spend_Per_Booklet =
                 this._CurrentBooklet.ValuationBooklet.Booklet.ExamSubject.MinimumSubmissionTime;
 
-            _CurrentBooklet.PageNavigations.ToList().RemoveAll(pn => pn.BookletCode != _CurrentBooklet.BookletCode);
+            _CurrentBooklet.PageNavigations = _CurrentBooklet.PageNavigations.Where(pn => pn.BookletCode == _CurrentBooklet.BookletCode).ToList();
 
             return booklet.BookletCode;
         }
@@ -268,14 +268,14 @@ namespace ePen.Views
             dbbiMoveNext.IsEnabled = true;
             dbbiMoveLast.IsEnabled = true;
 
-            // All four buttons start enabled. On the first page, First and Previous are disabled.
-            // Otherwise, on the last page, Next and Last are disabled.
+            // All four buttons start enabled. On the first page, First and Previous are disabled;
+            // on the last page, which may be the first too, Next and Last are disabled.
             if (gdvwBooklet.CurrentPage <= 1)
             {
                 dbbiMoveFirst.IsEnabled = false;
                 dbbiMovePrevious.IsEnabled = false;
             }
-            else if (gdvwBooklet.CurrentPage == gdvwBooklet.PageCount)
+            if (gdvwBooklet.CurrentPage == gdvwBooklet.PageCount)
             {
                 dbbiMoveLast.IsEnabled = false;
                 dbbiMoveNext.IsEnabled = false;
@@ -336,7 +336,7 @@ namespace ePen.Views
             // An early return skips the loop when the viewer holds no annotations.
             if (gdvwBooklet.GetAnnotationCount() == 0) return;
 
-            for (int i = 0; i <= gdvwBooklet.GetAnnotationCount(); i++)
+            for (int i = 0; i < gdvwBooklet.GetAnnotationCount(); i++)
             {
                 Annotation annotation = gdvwBooklet.GetAnnotationFromIdx(i);
                 // Indices that return no annotation are skipped rather than treated as errors.
@@ -444,7 +444,7 @@ namespace ePen.Views
             dbeiDrawTextFont.IsVisible = isTextAnnotationChangeable;
             dbeiDrawTextFontSize.IsVisible = isTextAnnotationChangeable;
             dbeiDrawTextFontColor.IsVisible = isTextAnnotationChangeable;
-            dbisFreeHand.IsVisible = isTextAnnotationChangeable;
+            dbisDrawText.IsVisible = isTextAnnotationChangeable;
             string text = GetAnnotationText();
             text = text.Trim();
             // Text that is empty or only whitespace cancels the note without calling the viewer.
@@ -518,8 +518,8 @@ namespace ePen.Views
         }
 
         private string TickImageContent => File.ReadAllText(_TickPath).ToString();
-        private string CrossImageContent => File.ReadAllBytes(_CrossPath).ToString();
-        private string MaskImageContent => File.ReadAllBytes(_maskPath).ToString();
+        private string CrossImageContent => File.ReadAllText(_CrossPath).ToString();
+        private string MaskImageContent => File.ReadAllText(_maskPath).ToString();
 
         /// <summary>
         /// The selected annotation is deleted in the viewer first, and then the remaining set is

@@ -79,8 +79,7 @@ namespace ePen.Views
         }
         private void Rotate180()
         {
-            // Rotate180 passes a horizontal flip, not a 180-degree rotation flag.
-            gdvwBooklet.RotatePage(GdPictureRotateFlipType.GdPictureRotateNoneFlipX);
+            gdvwBooklet.RotatePage(GdPictureRotateFlipType.GdPictureRotate180FlipNone);
         }
         private void Rotate270()
         {

@@ -56,7 +56,9 @@ namespace ePen.Views
             if (!System.IO.Directory.Exists(fileDirectory)) System.IO.Directory.CreateDirectory(fileDirectory);
 
             GdPictureStatus gdStatus = GdPictureStatus.OK;
-            AnnotationManager oAnnotationManager = new AnnotationManager();
+            // The using declaration closes the manager and releases the source booklet file on
+            // every path out of this method, a failed open or a thrown status among them.
+            using AnnotationManager oAnnotationManager = new AnnotationManager();
             // Annotations are stamped only when the source booklet opens and has at least one
             // page. Otherwise no PDF is produced and processing goes straight to the status save.
             if (oAnnotationManager.InitFromFile(_CurrentBooklet.ValuationBooklet.Booklet.FilePath) == GdPictureStatus.OK && oAnnotationManager.PageCount > 0)
@@ -88,33 +90,34 @@ namespace ePen.Views
                         // current position, which would otherwise be at the end.
                         stream.Position = 0;
 
-                        // A page index that GdPicture rejects is skipped silently, and the page
-                        // keeps no marks. The next selected page overwrites gdStatus.
+                        // A page index that GdPicture rejects throws, as a burn failure does, so
+                        // no booklet is finalised without that page's marks.
                         gdStatus = oAnnotationManager.SelectPage(pageAnnotation.PageIndex);
                         if (gdStatus == GdPictureStatus.OK)
                         {
                             // Annotations are loaded, saved to the page and then burned, in that
                             // order. Burning works on the annotations attached to the selected
                             // page, so skipping the save would leave nothing to flatten.
-                            oAnnotationManager.LoadAnnotationsFromXMP(stream);
+                            gdStatus = oAnnotationManager.LoadAnnotationsFromXMP(stream);
+                            if (gdStatus != GdPictureStatus.OK) throw new Exception("Annotations can't be loaded. Status: " + gdStatus.ToString());
                             oAnnotationManager.SaveAnnotationsToPage();
 
                             // Burning flattens the marks into the page content, so the uploaded
                             // PDF shows ticks and crosses as fixed page content rather than
                             // editable annotations.
                             gdStatus = oAnnotationManager.BurnAnnotationsToPage(true);
-                            // A burn failure throws out of the method. The status is then not
-                            // saved, and the annotation manager is left open, because Close and
-                            // Dispose are reached only on success.
+                            // A burn failure throws out of the method, and the status is then not
+                            // saved.
                             if (gdStatus != GdPictureStatus.OK) throw new Exception("Annotations can't be burned. Status: " + gdStatus.ToString());
                         }
+                        else
+                            throw new Exception("Annotations can't be placed on page " + pageAnnotation.PageIndex + ". Status: " + gdStatus.ToString());
                     }
                 }
                 // The output goes to the temp path built above, never over the source booklet
                 // file.
                 gdStatus = oAnnotationManager.SaveDocumentToPDF(filePath);
-                // Like a burn failure, a save failure skips the status update and leaves the
-                // manager undisposed.
+                // Like a burn failure, a save failure skips the status update.
                 if (gdStatus != GdPictureStatus.OK) throw new Exception("Unable to Save, " + gdStatus.ToString());
 
                 // The document is closed before disposal so the source booklet file is released

@@ -556,6 +556,7 @@ namespace ePen.Views
 					if (annot.Tag == questionId.ToString())
 					{
 						((AnnotationText)annot).Text = marksScored.ToString();
+						gdvwBooklet.GetAnnotationManager().SaveAnnotationsToPage();
 						isAnnotationExists = true;
 						break;
 					}

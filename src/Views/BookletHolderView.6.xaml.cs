@@ -30,10 +30,9 @@ namespace ePen.Views
                     int affectedCount;
                     if (e.Column.FieldName == "MarksScored")
                     {
-                        // This compares two boxed objects by reference, not by value, so two equal
-                        // doubles usually do not count as equal here and the save branch below
-                        // runs instead.
-                        if (e.OldValue == e.Value) //When Text is Changed to same value set in Textbox.
+                        // The boxed values are compared by value, so re-entering the same mark
+                        // only refreshes its note.
+                        if (Equals(e.OldValue, e.Value)) //When Text is Changed to same value set in Textbox.
                         {
                             affectedCount = await SetMarkAnnotation2Async(string.Format("Q{0} - {1}", (e.Row as QuestionPaperQuestionScoreModel).QPQuestion.DisplayTitle, e.Value), (e.Row as QuestionPaperQuestionScoreModel).QuestionPaperQuestionId, shouldRefreshPage: true);
                         }
@@ -76,12 +75,15 @@ namespace ePen.Views
             }
             catch (Exception ex)
             {
-                // Any failure in either branch rolls the row back to OldValue in both the model
-                // and the cell. When the changed column was IsAttempted, OldValue is a bool, so
-                // this unboxing to double throws inside the catch.
+                // A failed marks edit rolls the row back to OldValue in both the model and the
+                // cell. When the changed column was IsAttempted, OldValue is a bool and no mark
+                // is rolled back.
                 var grid = (e.OriginalSource as TableView).Grid;
-                (e.Row as QuestionPaperQuestionScoreModel).MarksScored = (double)e.OldValue;
-                grid.SetCellValue(e.RowHandle, grid.Columns["MarksScored"], e.OldValue);
+                if (e.Column.FieldName == "MarksScored")
+                {
+                    (e.Row as QuestionPaperQuestionScoreModel).MarksScored = (double)e.OldValue;
+                    grid.SetCellValue(e.RowHandle, grid.Columns["MarksScored"], e.OldValue);
+                }
                 Globals.ShowErrorMessage(ex.Message, "tblvwMarksScored_CellValueChanged");
             }
         }
@@ -155,10 +157,8 @@ namespace ePen.Views
                     TableView tblView = gridCellData.View as TableView;
                     var grid = tblView.Grid;
                     var marks = grid.GetFocusedRowCellValue("MarksScored");
-                    // Escape sends the focused mark to SetMarkAnnotation2Async with the number 1
-                    // as the second argument, where the other calls pass a
-                    // QuestionPaperQuestionId.
-                    int affectedCount = await SetMarkAnnotation2Async(marks, 1, false);
+                    // Escape sends the focused row's mark and question to SetMarkAnnotation2Async.
+                    int affectedCount = await SetMarkAnnotation2Async(marks, Convert.ToInt32(grid.GetFocusedRowCellValue("QuestionPaperQuestionId")), false);
                 }
             }
             catch (Exception ex)
@@ -272,10 +272,11 @@ namespace ePen.Views
             try
             {
                 // Pages 1 and 2 are never left showing; the viewer jumps to page 3. DisplayPage
-                // will likely raise PageChanged again, so the rest of this handler can run twice.
+                // raises PageChanged again for page 3, which records the visit, so this run stops.
                 if (gdvwBooklet.CurrentPage == 1 || gdvwBooklet.CurrentPage == 2) //if first page is instructions - Do Not Show - p2 - p3 
                 {
                     gdvwBooklet.DisplayPage(3);
+                    return;
                 }
                 // _PreviousPageNo is 0 only before the first page change, so there is no earlier
                 // visit to close. After that, each visit's out-time is saved before the new visit

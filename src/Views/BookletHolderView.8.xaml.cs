@@ -77,24 +77,21 @@ namespace ePen.Views
             //---This involves adding an image file stream to a dynamically
             //---created pdf.
 
-            string watermarkId = gdPDF.AddJpegImageFromStream(new FileStream(_maskPath, FileMode.Open));
-            double VisibleX = 0;
-            double VisibleY = 0;
-            double VisibleWidth = 0;
-            double VisibleHeight = 0;
-            // The mask size comes from the viewer's displayed area, so it depends on the current
-            // zoom and window size when loading.
-            this.gdvwBooklet.GetDisplayedArea(ref VisibleX, ref VisibleY, ref VisibleWidth, ref VisibleHeight);
+            string watermarkId;
+            using (FileStream maskStream = new FileStream(_maskPath, FileMode.Open))
+                watermarkId = gdPDF.AddJpegImageFromStream(maskStream);
+            // The mask is sized from page 1's measured size, whatever the viewer's zoom.
+            float maskHeight = MaskPageHeight / 2;
             gdPDF.SelectPage(1);
 
 
-            // Each of pages 1 and 2 gets two copies of the mask, one at the top and one directly
-            // below it, offset by the visible height.
-            gdPDF.DrawImage(watermarkId, 0, 0, (int)VisibleWidth, (int)VisibleHeight);
-            gdPDF.DrawImage(watermarkId, 0, (int)VisibleHeight, (int)VisibleWidth, (int)VisibleHeight);
+            // Each of pages 1 and 2 gets two copies of the mask, each half the page high, one at
+            // the top and one directly below it, so together they cover the page.
+            gdPDF.DrawImage(watermarkId, 0, 0, MaskPageWidth, maskHeight);
+            gdPDF.DrawImage(watermarkId, 0, maskHeight, MaskPageWidth, maskHeight);
             gdPDF.SelectPage(2);
-            gdPDF.DrawImage(watermarkId, 0, 0, (int)VisibleWidth, (int)VisibleHeight);
-            gdPDF.DrawImage(watermarkId, 0, (int)VisibleHeight, (int)VisibleWidth, (int)VisibleHeight);
+            gdPDF.DrawImage(watermarkId, 0, 0, MaskPageWidth, maskHeight);
+            gdPDF.DrawImage(watermarkId, 0, maskHeight, MaskPageWidth, maskHeight);
 
             gdPDF.SetFillColor(Globals.ToDrawingColor(Colors.Black));
             gdvwBooklet.Redraw();

@@ -39,7 +39,7 @@ namespace GdPicture14
 
     public enum GdPictureRotateFlipType
     {
-        GdPictureRotateNoneFlipX,
+        GdPictureRotate180FlipNone,
         GdPictureRotate90FlipNone,
         GdPictureRotate270FlipNone
     }

@@ -139,14 +139,6 @@ namespace GdPicture14.WPF
         {
         }
 
-        public void GetDisplayedArea(ref double left, ref double top, ref double width, ref double height)
-        {
-            left = 0;
-            top = 0;
-            width = ActualWidth;
-            height = ActualHeight;
-        }
-
         public double GetVerticalScrollBarPosition() => _verticalScrollBarPosition;
         public double GetVerticalScrollBarMaxPosition() => 0;
         public void SetVerticalScrollBarPosition(double position) => _verticalScrollBarPosition = Math.Max(0, Math.Min(position, GetVerticalScrollBarMaxPosition()));
