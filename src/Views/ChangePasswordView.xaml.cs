@@ -40,7 +40,7 @@ namespace ePen.Views
         /// </summary>
         public bool ShouldValidateInputs
         {
-            get { return this.sbtnClose.IsVisible; }
+            get { return this.sbtnClose.Visibility == Visibility.Collapsed; }
             set { this.sbtnClose.Visibility = value ? Visibility.Collapsed : Visibility.Visible; }
         }
 

@@ -171,18 +171,18 @@ namespace ePen.Views
 
         private void UpdateCurrentTime()
         {
-            // Mixes a 24-hour hour with an AM/PM marker, so 14:05:09 shows as "14:05:09 PM".
-            dbsiCurrentTime.Content = DateTime.Now.ToString("HH:mm:ss tt");
+            // A 12-hour hour with its AM/PM marker, so 14:05:09 shows as "02:05:09 PM".
+            dbsiCurrentTime.Content = DateTime.Now.ToString("hh:mm:ss tt");
         }
 
         /// <summary>
-        /// Only the Hours, Minutes and Seconds parts are shown, so after 25 hours 3 minutes the
-        /// display reads "01:03:00" because the day part is dropped.
+        /// Whole hours, minutes and seconds are shown, so after 25 hours 3 minutes the display
+        /// reads "25:03:00".
         /// </summary>
         private void UpdateTimeSpentInThisSession()
         {
             var timeDifference = DateTime.Now.Subtract(this._appStartTime);
-            this.TotalTimeSpent = string.Format("{0:00}:{1:00}:{2:00}", timeDifference.Hours, timeDifference.Minutes, timeDifference.Seconds);
+            this.TotalTimeSpent = string.Format("{0:00}:{1:00}:{2:00}", (int)timeDifference.TotalHours, timeDifference.Minutes, timeDifference.Seconds);
             dbsiTotalTimeSpent.Content = this.TotalTimeSpent;
         }
 
@@ -218,13 +218,20 @@ namespace ePen.Views
 
         /// <summary>
         /// async void, so an exception thrown after the await is not caught by the try block in
-        /// Window_Loaded.
+        /// Window_Loaded; its own catch shows it.
         /// </summary>
         private async void UpdateValuatorValuatedBookletSummary()
         {
-            vwValuatorValuatedBookletSummaryModel valuatedBookletSummary = await GetValuatorValuatedBookletSummary();
-            // Shown as "today/total", for example "12/340".
-            dbsiTotalBookletsValuated.Content = string.Format("{0}/{1}", valuatedBookletSummary.TotalBookletValuatedToday, valuatedBookletSummary.TotalBookletValuated);
+            try
+            {
+                vwValuatorValuatedBookletSummaryModel valuatedBookletSummary = await GetValuatorValuatedBookletSummary();
+                // Shown as "today/total", for example "12/340".
+                dbsiTotalBookletsValuated.Content = string.Format("{0}/{1}", valuatedBookletSummary.TotalBookletValuatedToday, valuatedBookletSummary.TotalBookletValuated);
+            }
+            catch (Exception ex)
+            {
+                Globals.ShowErrorMessage(ex.Message, "UpdateValuatorValuatedBookletSummary");
+            }
         }
 
         private void UpdateStatusBar()
@@ -252,9 +259,8 @@ namespace ePen.Views
         }
 
         /// <summary>
-        /// Only the first child of grdViewer and the first child of its HomeView are checked. It
-        /// returns -1 unless that first child is a BookletHolderView, and otherwise returns the
-        /// result of SavePendingsAsync.
+        /// Finds the BookletHolderView, whether HomeView holds it or it was added to grdViewer
+        /// directly, and returns the result of its SavePendingsAsync; -1 when there is none.
         /// </summary>
         private async Task<int> SavePendingInfoAsync()
         {
@@ -268,11 +274,12 @@ namespace ePen.Views
                         {
                             return await ((BookletHolderView)uc2).SavePendingsAsync();
                         }
-                        else
-                        { return -1; }
                     }
                 }
-                else { return -1; }                
+                else if (uc.GetType() == typeof(BookletHolderView))
+                {
+                    return await ((BookletHolderView)uc).SavePendingsAsync();
+                }
             }
             return -1;
         }
@@ -337,15 +344,15 @@ namespace ePen.Views
         }
 
         /// <summary>
-        /// The valuator is logged out before pending work is saved. An exception in either step
-        /// skips Exit, so the window stays open.
+        /// Pending work is saved before the valuator is logged out, so a failed save leaves him
+        /// signed in. An exception in either step skips Exit, so the window stays open.
         /// </summary>
         private async void btnClose_Click(object sender, RoutedEventArgs e)
         {
             try
             {
-                var RecordsAffectedCount = await LogoutValuator(Globals.CurrentValuator.Code);
-                RecordsAffectedCount = await SavePendingInfoAsync();
+                var RecordsAffectedCount = await SavePendingInfoAsync();
+                RecordsAffectedCount = await LogoutValuator(Globals.CurrentValuator.Code);
                 Exit();
             }
             catch (Exception ex)
@@ -356,18 +363,21 @@ namespace ePen.Views
         }
 
         /// <summary>
-        /// The logout task is started and not awaited; the 2-second sleep blocks the UI thread
-        /// while the task runs. Because the UI thread is blocked, a continuation that needs the
-        /// dispatcher cannot finish during the sleep.
+        /// When the close goes through, the logout task is started and not awaited; the 2-second
+        /// sleep blocks the UI thread while the task runs. Because the UI thread is blocked, a
+        /// continuation that needs the dispatcher cannot finish during the sleep.
         /// </summary>
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             try
             {
-                var retVal = LogoutValuator(Globals.CurrentValuator.Code);
-                Thread.Sleep(2000);
-                // Only Exit sets CanClose, so any other close is cancelled, but the logout has
-                // already been sent.
+                if (this.CanClose)
+                {
+                    var retVal = LogoutValuator(Globals.CurrentValuator.Code);
+                    Thread.Sleep(2000);
+                }
+                // Only Exit sets CanClose, so any other close is cancelled, and no logout is sent
+                // for it.
                 if (!this.CanClose) e.Cancel = true;
             }
             catch (Exception ex)

@@ -82,6 +82,8 @@ namespace ePen.Views
         {
             try
             {
+                // A change that only removes items, such as clearing the selection, is ignored.
+                if (e.AddedItems.Count == 0) return;
                 var selectedCaption = GetSelectedMenuText(e.AddedItems);
                 // Copied to a local first so the null check and the call use the same delegate.
                 var eventHandler = MenuSelectionChanged;

@@ -53,6 +53,7 @@ namespace ePen.Views
 
         private void LoadReportTypes()
         {
+            dcmbReports.Items.Clear();
             dcmbReports.Items.Add("Daily Valuation Summary Report");
             dcmbReports.Items.Add("Daily Booklet Summary Report");
         }
@@ -95,8 +96,8 @@ namespace ePen.Views
             try
             {
                 await LoadExaminationsAsync();
-                // Items are appended here, so a second Loaded event, for example after the control
-                // is re-parented, would list each report type twice.
+                // The list is cleared before the items are added, so a second Loaded event, for
+                // example after the control is re-parented, still lists each report type once.
                 LoadReportTypes();
             }
             catch (Exception ex)

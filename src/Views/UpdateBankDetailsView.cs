@@ -30,7 +30,7 @@ namespace ePen.Views
 
         /// <summary>
         /// Setting true hides the Close button, so the popup can be left only through Update; the
-        /// getter reports IsVisible, which is also false before the control is shown.
+        /// getter reports whether the Close button is hidden.
         /// </summary>
         public bool ShouldValidateInputs
         {
@@ -40,7 +40,7 @@ namespace ePen.Views
             }
             get
             {
-                return sbtnClose.IsVisible;
+                return sbtnClose.Visibility == Visibility.Collapsed;
             }
         }
 
@@ -52,10 +52,9 @@ namespace ePen.Views
         }
 
         /// <summary>
-        /// Declared async void, so an exception after the await does not reach the try in
-        /// UserControl_Loaded.
+        /// Awaited by UserControl_Loaded, so a failed load or parse reaches its catch.
         /// </summary>
-        private async void LoadValuatorBankDetailsAsync(string valuatorCode)
+        private async Task LoadValuatorBankDetailsAsync(string valuatorCode)
         {
             ValuatorBankModel bankDetails = await GetValuatorBankDetailsAsync(valuatorCode);
 
@@ -113,11 +112,11 @@ namespace ePen.Views
             parentWindow.Close();
         }
 
-        private void UserControl_Loaded(object sender, RoutedEventArgs e)
+        private async void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             try
             {
-                LoadValuatorBankDetailsAsync(Globals.CurrentValuator.Code);
+                await LoadValuatorBankDetailsAsync(Globals.CurrentValuator.Code);
             }
             catch (Exception ex)
             {

@@ -29,8 +29,8 @@ namespace ePen.Views
         }
 
         /// <summary>
-        /// True hides Close so the user has to save to leave; the getter returns IsVisible, which
-        /// reads false until the control is on screen.
+        /// True hides Close so the user has to save to leave; the getter reports whether Close is
+        /// hidden.
         /// </summary>
         public bool ShouldValidateInputs
         {
@@ -40,7 +40,7 @@ namespace ePen.Views
             }
             get
             {
-                return sbtnClose.IsVisible;
+                return sbtnClose.Visibility == Visibility.Collapsed;
             }
         }
 
@@ -61,9 +61,9 @@ namespace ePen.Views
         }
 
         /// <summary>
-        /// async void: errors thrown after the await are not caught by the Loaded handler.
+        /// Awaited by the Loaded handler, so a failed load reaches its catch.
         /// </summary>
-        private async void LoadValuatorIdentityDetailsAsync(string valuatorCode)
+        private async Task LoadValuatorIdentityDetailsAsync(string valuatorCode)
         {
             var detail = await GetIdentityDetailsAsync(valuatorCode);
 
@@ -92,11 +92,11 @@ namespace ePen.Views
             parentWindow.Close();
         }
 
-        private void UserControl_Loaded(object sender, RoutedEventArgs e)
+        private async void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             try
             {
-                LoadValuatorIdentityDetailsAsync(Globals.CurrentValuator.Code);
+                await LoadValuatorIdentityDetailsAsync(Globals.CurrentValuator.Code);
             }
             catch (Exception ex)
             {

@@ -34,7 +34,7 @@ namespace ePen.Views
             }
             get
             {
-                return sbtnClose.IsVisible;
+                return sbtnClose.Visibility == Visibility.Collapsed;
             }
         }
 
@@ -45,10 +45,9 @@ namespace ePen.Views
         }
 
         /// <summary>
-        /// async void, so a failure in the service call is not caught by the try in
-        /// UserControl_Loaded.
+        /// Awaited by UserControl_Loaded, so a failure in the service call reaches its catch.
         /// </summary>
-        private async void LoadValuatorPersonalDetailAsync(string valuatorCode)
+        private async Task LoadValuatorPersonalDetailAsync(string valuatorCode)
         {
             ValuatorPersonalModel detail = await GetValutorPersonalDetailsAsync(valuatorCode);
 
@@ -112,11 +111,11 @@ namespace ePen.Views
             parentWindow.Close();
         }
         #region Events
-        private void UserControl_Loaded(object sender, RoutedEventArgs e)
+        private async void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             try
             {
-                LoadValuatorPersonalDetailAsync(Globals.CurrentValuator.Code);
+                await LoadValuatorPersonalDetailAsync(Globals.CurrentValuator.Code);
             }
             catch(Exception ex)
             {
