@@ -378,7 +378,7 @@ namespace ePen.Views
                 }
                 // Only Exit sets CanClose, so any other close is cancelled, and no logout is sent
                 // for it.
-                if (!this.CanClose) e.Cancel = true;
+                else e.Cancel = true;
             }
             catch (Exception ex)
             {
