@@ -33,7 +33,7 @@ namespace ePen.Views
 		/// </summary>
 		private bool UpdateBookletRejectionReason(ref string comments)
 		{
-			var rejectionReasonView = Bootstrapper.Container.Resolve<vwUpdateBookletRejectionReason>();
+			var rejectionReasonView = Bootstrapper.Container.Resolve<UpdateBookletRejectionReasonView>();
 			Globals.LoadPopupWindow(rejectionReasonView, Window.GetWindow(this), "Rejection Reason", 300, 450);
 			comments = rejectionReasonView.Comments;
 			return !rejectionReasonView.IsSaved;

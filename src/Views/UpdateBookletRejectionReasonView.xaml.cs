@@ -9,9 +9,9 @@ namespace ePen.Views
     /// <summary>
     /// Interaction logic for UpdateBookletRejectionReasonView.xaml
     /// </summary>
-    public partial class vwUpdateBookletRejectionReason : UserControl
+    public partial class UpdateBookletRejectionReasonView : UserControl
     {
-        public vwUpdateBookletRejectionReason()
+        public UpdateBookletRejectionReasonView()
         {
             try
             {
