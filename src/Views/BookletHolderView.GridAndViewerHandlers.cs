@@ -34,7 +34,7 @@ namespace ePen.Views
                         // only refreshes its note.
                         if (Equals(e.OldValue, e.Value)) //When Text is Changed to same value set in Textbox.
                         {
-                            affectedCount = await SetMarkAnnotation2Async(string.Format("Q{0} - {1}", (e.Row as QuestionPaperQuestionScoreModel).QPQuestion.DisplayTitle, e.Value), (e.Row as QuestionPaperQuestionScoreModel).QuestionPaperQuestionId, shouldRefreshPage: true);
+                            affectedCount = await SetMarkAnnotationInteractiveAsync(string.Format("Q{0} - {1}", (e.Row as QuestionPaperQuestionScoreModel).QPQuestion.DisplayTitle, e.Value), (e.Row as QuestionPaperQuestionScoreModel).QuestionPaperQuestionId, shouldRefreshPage: true);
                         }
                         else
                         {
@@ -44,7 +44,7 @@ namespace ePen.Views
                             // integer would throw and fall into the catch that restores OldValue.
                             long pageScoreId = await SaveMarksAsync(questionScore.BookletCode, questionScore.SubjectCode, questionScore.ValuationTypeCode, questionScore.QuestionPaperQuestionId, questionScore.IsAttempted, (double)e.OldValue, (double)e.Value);
                             this.dgdcScoringMarks.UpdateTotalSummary();
-                            affectedCount = await SetMarkAnnotation2Async(string.Format("Q{0} - {1}", (e.Row as QuestionPaperQuestionScoreModel).QPQuestion.DisplayTitle, e.Value), (e.Row as QuestionPaperQuestionScoreModel).QuestionPaperQuestionId, shouldRefreshPage: true);
+                            affectedCount = await SetMarkAnnotationInteractiveAsync(string.Format("Q{0} - {1}", (e.Row as QuestionPaperQuestionScoreModel).QPQuestion.DisplayTitle, e.Value), (e.Row as QuestionPaperQuestionScoreModel).QuestionPaperQuestionId, shouldRefreshPage: true);
                         }
                         // Returning here keeps a marks edit from reaching the IsAttempted handling
                         // below, which would otherwise unbox a double as a bool and throw.
@@ -56,7 +56,7 @@ namespace ePen.Views
                     if ((bool)e.Value)
                     {
                         (this.dgdcQuestions.Columns["MarksScored"] as GridColumn).AllowEditing = DevExpress.Utils.DefaultBoolean.True;
-                        affectedCount = await SetMarkAnnotation2Async((e.Row as QuestionPaperQuestionScoreModel).MarksScored, (e.Row as QuestionPaperQuestionScoreModel).QuestionPaperQuestionId, false);
+                        affectedCount = await SetMarkAnnotationInteractiveAsync((e.Row as QuestionPaperQuestionScoreModel).MarksScored, (e.Row as QuestionPaperQuestionScoreModel).QuestionPaperQuestionId, false);
                         gdvwBooklet.MouseMode = ViewerMouseMode.MouseModeDefault;
                     }
                     else
@@ -157,8 +157,8 @@ namespace ePen.Views
                     TableView tblView = gridCellData.View as TableView;
                     var grid = tblView.Grid;
                     var marks = grid.GetFocusedRowCellValue("MarksScored");
-                    // Escape sends the focused row's mark and question to SetMarkAnnotation2Async.
-                    int affectedCount = await SetMarkAnnotation2Async(marks, Convert.ToInt32(grid.GetFocusedRowCellValue("QuestionPaperQuestionId")), false);
+                    // Escape sends the focused row's mark and question to SetMarkAnnotationInteractiveAsync.
+                    int affectedCount = await SetMarkAnnotationInteractiveAsync(marks, Convert.ToInt32(grid.GetFocusedRowCellValue("QuestionPaperQuestionId")), false);
                 }
             }
             catch (Exception ex)

@@ -607,7 +607,7 @@ namespace ePen.Views
 		/// When shouldRefreshPage is false, an existing note keeps its text and the view is not
 		/// refreshed. A missing note still starts interactive placement.
 		/// </summary>
-		private async Task<int> SetMarkAnnotation2Async(object marksScored, int questionId, bool shouldRefreshPage)
+		private async Task<int> SetMarkAnnotationInteractiveAsync(object marksScored, int questionId, bool shouldRefreshPage)
 		{
 			if (!_CanDrawMarks)
 				return 1;
@@ -706,7 +706,7 @@ namespace ePen.Views
 				{
 					// The note text combines the question title and the new value. For example,
 					// question 3 scored 5 gives "Q3 - 5".
-					int affectedCount = await SetMarkAnnotation2Async(
+					int affectedCount = await SetMarkAnnotationInteractiveAsync(
 						$"Q{((QuestionPaperQuestionScoreModel)e.Row).QPQuestion.DisplayTitle} - {e.Value}", ((QuestionPaperQuestionScoreModel)e.Row).QuestionPaperQuestionId, false);
 				}
 			}
