@@ -254,8 +254,8 @@ namespace ePen.Views
         private void ShowValuationScreen()
         {
             var container = Bootstrapper.Container;
-            var viewModel = container.Resolve<BookletHolderView>();
-            grdViewer.Children.Add(viewModel);
+            var bookletHolderView = container.Resolve<BookletHolderView>();
+            grdViewer.Children.Add(bookletHolderView);
         }
 
         /// <summary>
@@ -291,33 +291,33 @@ namespace ePen.Views
         private void ShowChangePassword(bool shouldValidateInputs)
         {
             var container = Bootstrapper.Container;
-            var viewModel = container.Resolve<ChangePasswordView>();
-            viewModel.ShouldValidateInputs = shouldValidateInputs;
-            Globals.LoadPopupWindow(viewModel, this, "Change Password", 350, 450);
+            var changePasswordView = container.Resolve<ChangePasswordView>();
+            changePasswordView.ShouldValidateInputs = shouldValidateInputs;
+            Globals.LoadPopupWindow(changePasswordView, this, "Change Password", 350, 450);
         }
 
         private void ShowValuatorPersonalDetails(bool shouldValidateInputs)
         {
             var container = Bootstrapper.Container;
-            var viewModel = container.Resolve<UpdatePersonalDetailsView>();
-            viewModel.ShouldValidateInputs = shouldValidateInputs;
-            Globals.LoadPopupWindow(viewModel, this, "Personal Details", 350, 400);
+            var personalDetailsView = container.Resolve<UpdatePersonalDetailsView>();
+            personalDetailsView.ShouldValidateInputs = shouldValidateInputs;
+            Globals.LoadPopupWindow(personalDetailsView, this, "Personal Details", 350, 400);
         }
 
         private void ShowValuatorBankDetails(bool shouldValidateInputs)
         {
             var container = Bootstrapper.Container;
-            var viewModel = container.Resolve<UpdateBankDetailsView>();
-            viewModel.ShouldValidateInputs = shouldValidateInputs;
-            Globals.LoadPopupWindow(viewModel, this, "Bank Details", 350, 450);
+            var bankDetailsView = container.Resolve<UpdateBankDetailsView>();
+            bankDetailsView.ShouldValidateInputs = shouldValidateInputs;
+            Globals.LoadPopupWindow(bankDetailsView, this, "Bank Details", 350, 450);
         }
 
         private void ShowValuatorIdentityDetails(bool shouldValidateInputs)
         {
             var container = Bootstrapper.Container;
-            var viewModel = container.Resolve<UpdateIdDetailsView>();
-            viewModel.ShouldValidateInputs = shouldValidateInputs;
-            Globals.LoadPopupWindow(viewModel, this, "Identity Details", 350, 450);
+            var identityDetailsView = container.Resolve<UpdateIdDetailsView>();
+            identityDetailsView.ShouldValidateInputs = shouldValidateInputs;
+            Globals.LoadPopupWindow(identityDetailsView, this, "Identity Details", 350, 450);
         }
 
         /// <summary>
