@@ -177,8 +177,8 @@ namespace ePen.Views
                     // clearing it always passes.
                     if (!(bool)e.Value) return;
 
-                    var s = (e.Source as TableView).Grid;
-                    e.IsValid = IsValidAttemptQuestionsBySection((s.ItemsSource as List<QuestionPaperQuestionScoreModel>));
+                    var attemptGrid = (e.Source as TableView).Grid;
+                    e.IsValid = IsValidAttemptQuestionsBySection((attemptGrid.ItemsSource as List<QuestionPaperQuestionScoreModel>));
                     if (!e.IsValid)
                     {
                         e.SetError("Invalid No. of Questions scored");
@@ -218,8 +218,8 @@ namespace ePen.Views
                     return;
                 }
 
-                var s1 = (e.Source as TableView).Grid;
-                e.IsValid = IsValidAnswerableQuestionsBySection((s1.ItemsSource as List<QuestionPaperQuestionScoreModel>));
+                var marksGrid = (e.Source as TableView).Grid;
+                e.IsValid = IsValidAnswerableQuestionsBySection((marksGrid.ItemsSource as List<QuestionPaperQuestionScoreModel>));
                 if (!e.IsValid)
                 {
                     e.SetError("Invalid No. of Questions scored");
