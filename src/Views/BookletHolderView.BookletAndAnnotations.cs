@@ -140,7 +140,7 @@ namespace ePen.Views
             _CanDrawMarks = false;
             LoadScoringTemplate(_CurrentBooklet.ScoreSummary.QPSectionScores.ToList());
             _CanDrawMarks = true;
-            (dgdcScoringMarks.View as TableView).AllowEditing = true;
+            dgdcScoringMarks.View.AllowEditing = true;
             return bookletCode;
         }
 
@@ -517,9 +517,9 @@ namespace ePen.Views
             _CurrentAnnotation = Annotations.EmbeddedImageCross;
         }
 
-        private string TickImageContent => File.ReadAllText(_TickPath).ToString();
-        private string CrossImageContent => File.ReadAllText(_CrossPath).ToString();
-        private string MaskImageContent => File.ReadAllText(_maskPath).ToString();
+        private string TickImageContent => File.ReadAllText(_TickPath);
+        private string CrossImageContent => File.ReadAllText(_CrossPath);
+        private string MaskImageContent => File.ReadAllText(_maskPath);
 
         /// <summary>
         /// The selected annotation is deleted in the viewer first, and then the remaining set is

@@ -55,13 +55,13 @@ namespace ePen.Views
                     // it enables mark entry and unchecking it clears the mark.
                     if ((bool)e.Value)
                     {
-                        (this.dgdcQuestions.Columns["MarksScored"] as GridColumn).AllowEditing = DevExpress.Utils.DefaultBoolean.True;
+                        this.dgdcQuestions.Columns["MarksScored"].AllowEditing = DevExpress.Utils.DefaultBoolean.True;
                         affectedCount = await SetMarkAnnotationInteractiveAsync((e.Row as QuestionPaperQuestionScoreModel).MarksScored, (e.Row as QuestionPaperQuestionScoreModel).QuestionPaperQuestionId, false);
                         gdvwBooklet.MouseMode = ViewerMouseMode.MouseModeDefault;
                     }
                     else
                     {
-                        (this.dgdcQuestions.Columns["MarksScored"] as GridColumn).AllowEditing = DevExpress.Utils.DefaultBoolean.False;
+                        this.dgdcQuestions.Columns["MarksScored"].AllowEditing = DevExpress.Utils.DefaultBoolean.False;
                         QuestionPaperQuestionScoreModel questionScore = e.Row as QuestionPaperQuestionScoreModel;
                         double previousScore = questionScore.MarksScored;
                         var grid = (e.OriginalSource as TableView).Grid;
@@ -256,7 +256,7 @@ namespace ePen.Views
                 // typed mark is validated and saved without the user pressing Enter.
                 if (!dgdcScoringMarks.IsKeyboardFocusWithin)
                 {
-                    (dgdcScoringMarks.View as TableView).CommitEditing();
+                    dgdcScoringMarks.View.CommitEditing();
                 }
             }
             catch (Exception ex)

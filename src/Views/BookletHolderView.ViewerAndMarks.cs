@@ -26,10 +26,10 @@ namespace ePen.Views
             // float Value.
             var annotationThinkness = new List<LineThinknessItem>()
             {
-                new LineThinknessItem() { Text="01", Value=(float)0.125, Image= new Uri("pack://application:,,,/resources/line_01.png")},
-                new LineThinknessItem() { Text="02", Value=(float)0.150, Image= new Uri("pack://application:,,,/resources/line_02.png")},
-                new LineThinknessItem() { Text="03", Value=(float)0.175, Image= new Uri("pack://application:,,,/resources/line_03.png")},
-                new LineThinknessItem() { Text="04", Value=(float)0.200, Image= new Uri("pack://application:,,,/resources/line_04.png")},
+                new LineThinknessItem() { Text="01", Value=0.125f, Image= new Uri("pack://application:,,,/resources/line_01.png")},
+                new LineThinknessItem() { Text="02", Value=0.150f, Image= new Uri("pack://application:,,,/resources/line_02.png")},
+                new LineThinknessItem() { Text="03", Value=0.175f, Image= new Uri("pack://application:,,,/resources/line_03.png")},
+                new LineThinknessItem() { Text="04", Value=0.200f, Image= new Uri("pack://application:,,,/resources/line_04.png")},
             };
 
             dcmbFreehandThinkness.ValueMember = "Value";
