@@ -70,8 +70,7 @@ namespace ePen.Services
             HttpResponseMessage message = await APIClient.PutAsync(URLPath, content);
             string result = await message.Content.ReadAsStringAsync();
             // Unlike AddPageNavigationAsync, this call has no try/catch, so a body that isn't JSON
-            // throws the serializer's exception, not the raw text. A null body gives a null
-            // response and the next line throws NullReferenceException.
+            // throws the serializer's exception, not the raw text.
             APIResponse response = JsonConvert.DeserializeObject<APIResponse>(result) ?? new APIResponse { Message = message.ReasonPhrase };
             if (!response.Succeed)
                 throw new Exception(GetErrorMessage(response));
