@@ -109,10 +109,8 @@ namespace ePen.Services
             HttpResponseMessage message = await APIClient.GetAsync(URLPath + "/" + valuatorCode + "/" + examinationCode + "/"
                 + subjectCode + "/" + valuationTypeCode + "/valuation");
             string result = await message.Content.ReadAsStringAsync();
-            APIResponse response = new APIResponse();
-            // No try/catch here, so a body that isn't JSON throws the serializer's exception. The
-            // APIResponse created just above is always overwritten.
-            response = JsonConvert.DeserializeObject<APIResponse>(result) ?? new APIResponse { Message = message.ReasonPhrase };
+            // No try/catch here, so a body that isn't JSON throws the serializer's exception.
+            APIResponse response = JsonConvert.DeserializeObject<APIResponse>(result) ?? new APIResponse { Message = message.ReasonPhrase };
             if (!response.Succeed)
                 throw new Exception(GetErrorMessage(response) ?? "");
             // Null Data means no booklet is left to mark, and the method returns null.
@@ -174,8 +172,7 @@ namespace ePen.Services
             // rather than the raw text.
             HttpResponseMessage message = await APIClient.GetAsync(URLPath + "/" + valuatorCode + "/valuatedbookletsummary");
             string result = await message.Content.ReadAsStringAsync();
-            APIResponse response = new APIResponse();
-            response = JsonConvert.DeserializeObject<APIResponse>(result) ?? new APIResponse { Message = message.ReasonPhrase };
+            APIResponse response = JsonConvert.DeserializeObject<APIResponse>(result) ?? new APIResponse { Message = message.ReasonPhrase };
             if (!response.Succeed)
                 throw new Exception(GetErrorMessage(response) ?? "");
             if (response.Data == null)

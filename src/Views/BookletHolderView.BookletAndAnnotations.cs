@@ -158,8 +158,6 @@ namespace ePen.Views
                 throw new Exception("Valuation is not yet started..., Kindly login once the valuation started");
             }
 
-            _CurrentBooklet = null;
-
             _CurrentBooklet = booklet;
             drbcBooklet.IsEnabled = true;
 

@@ -46,8 +46,8 @@ namespace ePen.Views
         /// </summary>
         public async Task<bool> LoadBookletImageFileAsync(string filePath)
         {
-            this.gdvwBooklet.DisplayPage(3);
             int pageToDisplay = 3;
+            this.gdvwBooklet.DisplayPage(pageToDisplay);
 
             //----Starts to Load Booklet File
             gdPDF = new GdPicturePDF();

@@ -86,11 +86,9 @@ namespace ePen.Views
 
         private string GetAPIPath()
         {
-            string path = string.Empty;
             // Throws if the APIPath key is missing, since ToString is called on null; the catch in
             // the Loaded handler shows that message.
-            path = ConfigurationManager.AppSettings["APIPath"].ToString();
-            return path;
+            return ConfigurationManager.AppSettings["APIPath"].ToString();
         }
 
 

@@ -110,10 +110,8 @@ namespace ePen.Views
             {
                 // With nothing chosen, EditValue is null and ToString throws before any save; the
                 // catch shows that message.
-                var task1 = SaveValuatorIdentityDetailsAsync(Globals.CurrentValuator.Code, dtxtIDNo.Text, (IdentityTypes)Enum.Parse(typeof(IdentityTypes), dcmbIDType.EditValue.ToString()));
-                // WhenAll over one task is the same as awaiting task1, and the success message
-                // follows only after the save ends.
-                await Task.WhenAll(task1);
+                // The success message follows only after the save ends.
+                await SaveValuatorIdentityDetailsAsync(Globals.CurrentValuator.Code, dtxtIDNo.Text, (IdentityTypes)Enum.Parse(typeof(IdentityTypes), dcmbIDType.EditValue.ToString()));
                 Globals.ShowInformationMessage("Saved Successfully.");
                 Close();
             }

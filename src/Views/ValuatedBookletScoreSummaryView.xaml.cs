@@ -10,10 +10,10 @@ namespace ePen.Views
     public partial class ValuatedBookletScoreSummaryView : UserControl
     {
         /// <summary>
-        /// new Boolean() is false; only Cancel sets it to true, and OK leaves it unchanged for the
-        /// caller to read after the popup closes.
+        /// False until Cancel sets it to true; OK leaves it unchanged for the caller to read after
+        /// the popup closes.
         /// </summary>
-        public Boolean IsCancelled = new Boolean();
+        public Boolean IsCancelled;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ValuatedBookletScoreSummaryView"/> class.
