@@ -120,10 +120,9 @@ namespace ePen.Views
                 // Like a burn failure, a save failure skips the status update.
                 if (gdStatus != GdPictureStatus.OK) throw new Exception("Unable to Save, " + gdStatus.ToString());
 
-                // The document is closed before disposal so the source booklet file is released
-                // once the PDF has been written.
+                // The document is closed here so the source booklet file is released once the PDF
+                // has been written, before the status save; the using declaration disposes it.
                 oAnnotationManager.Close();
-                oAnnotationManager.Dispose();
             }
 
             // The status is set on the in-memory booklet before saving, so it shows the new status
